@@ -1,0 +1,74 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace BelveMex
+{
+	/// <summary>
+	/// Base of the Studio's dialogs: a background panel that the dialog fills, and the Apply
+	/// (OK) and Cancel buttons under it.
+	/// </summary>
+	public class CustomDialog : Form
+	{
+		protected Panel panelBackground;
+		protected Button Applay;
+		protected Button CancelBtn;
+
+		public CustomDialog()
+		{
+			InitializeComponent();
+		}
+
+		#region Designer
+		private void InitializeComponent()
+		{
+			this.panelBackground = new System.Windows.Forms.Panel();
+			this.Applay = new System.Windows.Forms.Button();
+			this.CancelBtn = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// panelBackground
+			// 
+			this.panelBackground.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+				| System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
+			this.panelBackground.BackColor = System.Drawing.Color.White;
+			this.panelBackground.Location = new System.Drawing.Point(0, 0);
+			this.panelBackground.Name = "panelBackground";
+			this.panelBackground.Size = new System.Drawing.Size(394, 175);
+			this.panelBackground.TabIndex = 0;
+			// 
+			// Applay
+			// 
+			this.Applay.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.Applay.Location = new System.Drawing.Point(226, 187);
+			this.Applay.Name = "Applay";
+			this.Applay.Size = new System.Drawing.Size(75, 23);
+			this.Applay.TabIndex = 1;
+			this.Applay.Text = "&OK";
+			// 
+			// CancelBtn
+			// 
+			this.CancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.CancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.CancelBtn.Location = new System.Drawing.Point(307, 187);
+			this.CancelBtn.Name = "CancelBtn";
+			this.CancelBtn.Size = new System.Drawing.Size(75, 23);
+			this.CancelBtn.TabIndex = 2;
+			this.CancelBtn.Text = "&Cancel";
+			// 
+			// CustomDialog
+			// 
+			this.AcceptButton = this.Applay;
+			this.CancelButton = this.CancelBtn;
+			this.ClientSize = new System.Drawing.Size(394, 222);
+			this.Controls.Add(this.panelBackground);
+			this.Controls.Add(this.Applay);
+			this.Controls.Add(this.CancelBtn);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.Name = "CustomDialog";
+			this.ResumeLayout(false);
+		}
+		#endregion
+	}
+}
