@@ -202,7 +202,8 @@ namespace iPhoneSyncWR
 
         private static String GetAbsoluteFilePath(String fileName)
         {
-            String applicationPath = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+            // The folder of the running program (under Mono the process main module is the runtime itself)
+            String applicationPath = AppDomain.CurrentDomain.BaseDirectory;
             return System.IO.Path.Combine(applicationPath, fileName);
         }
     }
