@@ -1511,9 +1511,9 @@ namespace EldaFen
 		}
 
 		/// <summary>
-		/// Builds "insert into table(cols) values(vals)". The first half of args becomes the column
-		/// list and the second half the value list, in order. For example, 4 args give 2 columns
-		/// from args[0..1] and 2 values from args[2..3]. An odd count returns false without running
+		/// Builds "insert into table(cols) values(vals)". args are column/value pairs, as every
+		/// caller passes them: for example, 4 args give the columns args[0] and args[2] with the
+		/// values args[1] and args[3]. An odd count returns false without running
 		/// anything.
 		/// </summary>
 		private bool InsertItem(SqlCeTransaction trans, string szTabel, params object[] args)
@@ -1526,7 +1526,7 @@ namespace EldaFen
 			int i = 0;
 			for (; i < totals; i++)
 			{
-				szCols += args[i];
+				szCols += args[2 * i];
 				if (i < totals - 1) szCols += ",";
 			}
 			for (; i < args.Length; i++)
@@ -1534,7 +1534,8 @@ namespace EldaFen
 				// A string value is quoted with its single quotes doubled, except the literal
 				// "GetDate()", which is passed raw so the database evaluates it. Any other type is
 				// pasted through its ToString().
-				szVals += (args[i] is string && (string)args[i] != "GetDate()" ? string.Format("'{0}'", ((string)args[i]).Replace("'", "''")) : args[i]);
+				object arg = args[2 * (i - totals) + 1];
+				szVals += (arg is string && (string)arg != "GetDate()" ? string.Format("'{0}'", ((string)arg).Replace("'", "''")) : arg);
 				if (i < args.Length - 1) szVals += ",";
 			}
 			string szSql = string.Format("insert into {0}({1}) values({2})", szTabel, szCols, szVals);

@@ -508,6 +508,7 @@ namespace BelveMex
 				WRWindowsAPI.SetForegroundWindow(objForm.Handle);
 			}
 		}
+		public static void ShowEditDialog(EDIT_DLG_TYPE enType, int nItemID) { ShowEditDialog(enType, nItemID, null); }
 		/// <summary>
 		/// Does nothing when no live window is registered for this type and ID.
 		/// </summary>

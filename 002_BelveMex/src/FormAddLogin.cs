@@ -137,6 +137,7 @@ namespace BelveMex
             // 
             this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
+            if (this.imageList.Images.Count > 0) // no image data in the .resx: the list stays empty
             this.imageList.Images.SetKeyName(0, "");
             // 
             // labelDateNotSet

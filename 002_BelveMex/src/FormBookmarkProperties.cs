@@ -212,6 +212,7 @@ namespace BelveMex
             // 
             this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
+            if (this.imageList.Images.Count > 0) // no image data in the .resx: the list stays empty
             this.imageList.Images.SetKeyName(0, "");
             // 
             // tlpLogins
@@ -382,10 +383,10 @@ namespace BelveMex
             m_fTaskChanged = false;
             InitMenu();
 
-            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_SL_FAVORITE, "Favorites", new EventHandler(ShortcutMenuItem_OnClick)));
-            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_SL_LINKS, "Links", new EventHandler(ShortcutMenuItem_OnClick)));
-            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_SL_DESKTOP, "Desktop", new EventHandler(ShortcutMenuItem_OnClick)));
-            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_SL_QUICKLAUNCH, "Quick Launch", new EventHandler(ShortcutMenuItem_OnClick)));
+            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_FAVORITES, "Favorites", new EventHandler(ShortcutMenuItem_OnClick)));
+            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_LINKS, "Links", new EventHandler(ShortcutMenuItem_OnClick)));
+            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_DESKTOP, "Desktop", new EventHandler(ShortcutMenuItem_OnClick)));
+            contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_QUICK_LAUNCH, "Quick Launch", new EventHandler(ShortcutMenuItem_OnClick)));
         }
 
         public string TaskName

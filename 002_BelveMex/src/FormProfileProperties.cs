@@ -6,14 +6,9 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using EldaFen;
-using EldaFen.DataSetTableAdapters;
-using WRTools;
 using System.Data.SqlServerCe;
 using WRCommunication;
-using WRUrlLauncher;
 using WebReplay.Synchronizer;
-using WebReplay.Synchronizer.Objects;
-using CPImp;
 
 namespace BelveMex
 {
@@ -161,6 +156,7 @@ namespace BelveMex
 			// 
 			imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
 			imageList.TransparentColor = System.Drawing.Color.Transparent;
+			if (imageList.Images.Count > 0) // no image data in the .resx: the list stays empty
 			imageList.Images.SetKeyName(0, "");
 			// 
 			// panelSectLoad
@@ -364,7 +360,7 @@ namespace BelveMex
 		//********************************************************************/
 		private void SetIconFolder()
 		{
-			m_szIconFolder = WRTools.WRTools.GetIconFolder();
+			m_szIconFolder = WRTools.GetIconFolder();
 		}
 		//********************************************************************/
 		public string Note
@@ -385,7 +381,7 @@ namespace BelveMex
 				textProfileName.Text = (!row.IsNameNull() ? row.Name : string.Empty);
 				string	root = string.Empty;
 				if (!row.IsIconNameNull())
-					root = WRTools.WRTools.GetIconPath(m_szIconFolder, row.IconName);
+					root = WRTools.GetIconPath(m_szIconFolder, row.IconName);
 				IconPath = root;
 				m_szRealIconPath = root;
 				Note = (!row.IsNoteNull() ? row.Note : string.Empty);
@@ -418,7 +414,7 @@ namespace BelveMex
 						root = string.Empty;
 						if (!sectionrow.IsIconNameNull())
 							root = sectionrow.IconName;
-						System.Drawing.Icon icon = WRTools.WRTools.GetResourceIconFromSDIconName(root);
+						System.Drawing.Icon icon = WRTools.GetResourceIconFromSDIconName(root);
 						if (icon == null)
 						{
 							item.ImageIndex = -1;
@@ -443,7 +439,7 @@ namespace BelveMex
 				// button blank instead of showing the old icon. The path is stored either way.
 				btnChangeIcon.ImageIndex = -1;
 				imageList.Images.Clear();
-				if (WRTools.WRTools.AddToImageList(imageList, value))
+				if (WRTools.AddToImageList(imageList, value))
 					btnChangeIcon.ImageIndex = 0;
 				m_szIconPath = value;
 			}
@@ -708,7 +704,7 @@ failure:
 				DBStaticMbr.transaction.Commit();
 
 				ListViewItem item = new ListViewItem(dlg.SectionInstName);
-				System.Drawing.Icon icon = WRTools.WRTools.GetResourceIconFromSDIconName(((SectionsDefInfo)cboxSectionsDef.SelectedItem).IconName);
+				System.Drawing.Icon icon = WRTools.GetResourceIconFromSDIconName(((SectionsDefInfo)cboxSectionsDef.SelectedItem).IconName);
 				if (icon == null)
 				{
 					item.ImageIndex = -1;

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
 using System.Data.SqlServerCe;
-using Sytarix.WR.WebReplayCP;
 using EldaFen;
 
 namespace BelveMex
@@ -301,6 +300,7 @@ namespace BelveMex
             // 
             this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
+            if (this.imageList.Images.Count > 0) // no image data in the .resx: the list stays empty
             this.imageList.Images.SetKeyName(0, "");
             // 
             // btnSchedule
@@ -755,10 +755,10 @@ namespace BelveMex
             m_fSearchChanged = false;
             // Fills the tag menu and m_arrAllCateg in the same order. The rollback relies on this.
             InitMenu();
-            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.FAVORITES, "Favorites",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
-            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.LINKS, "Links",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
-            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.DESKTOP, "Desktop",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
-            this.contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.QUICKLAUNCH, "Quick Launch", new System.EventHandler(ShortcutMenuItem_OnClick)));
+            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_FAVORITES, "Favorites",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
+            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_LINKS, "Links",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
+            this.contextMenuShortcuts.MenuItems.Add( new DataMenuItem( (int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_DESKTOP, "Desktop",new System.EventHandler(ShortcutMenuItem_OnClick) ) );
+            this.contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_QUICK_LAUNCH, "Quick Launch", new System.EventHandler(ShortcutMenuItem_OnClick)));
         }
 
         private void textBoxNote_TextChanged(object sender, System.EventArgs e)

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data.SqlServerCe;
-using WebReplayCP;
 using WebReplay.Synchronizer;
 using EldaFen;
 

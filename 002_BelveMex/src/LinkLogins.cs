@@ -619,7 +619,7 @@ namespace BelveMex
 				int nLoginID = ((LoginInfo)listViewLogins.SelectedItems[i].Tag).LoginID;
 				if (DBStaticMbr.dbinterface.DeleteLogin(nLoginID))
 				{
-					EditDlgMgr.CloseEditDialog(EDIT_DLG_TYPE.DLG_BOOKMARKS, nLoginID);
+					EditDlgMgr.CloseEditDialog(EDIT_DLG_TYPE.DLG_LOGINS, nLoginID);
 					// Remove Item from ListView
 					listViewLogins.Items.RemoveAt(listViewLogins.SelectedIndices[i]);
 				}

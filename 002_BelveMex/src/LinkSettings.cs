@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using CPImp;
 using Microsoft.Win32;
 using WRCommunication;
-using WRCpp;
 using System.ComponentModel;
 using EldaFen;
 
@@ -1418,12 +1416,12 @@ namespace BelveMex
 
         private void btnIgnoredSites_Click(object sender, EventArgs e)
         {
-            MakeRequest(WRCpp.REQUESTS.LOAD_IGNORED_SITES);
+            MakeRequest(REQUESTS.LOAD_IGNORED_SITES);
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
-            MakeRequest(WRCpp.REQUESTS.LOAD_CUSTOMIZE_TOOLBAR);
+            MakeRequest(REQUESTS.LOAD_CUSTOMIZE_TOOLBAR);
         }
         #endregion // Control buttons
 

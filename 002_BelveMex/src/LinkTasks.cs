@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Collections;
 using EldaFen;
 using WRCommunication;
-using WebReplayCP;
 
 namespace BelveMex
 {

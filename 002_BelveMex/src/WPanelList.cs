@@ -24,7 +24,7 @@ namespace BelveMex
             {
                 m_customPanel = customPanel;
                 m_iPanelPriority = iPanelPriority;
-                m_customPanel.GradientMode = BelveMex.LinearGradientMode.Horizontal;
+                m_customPanel.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Horizontal;
                 m_customPanel.BackColor3 = WPanelList.Color_Content;
                 m_customPanel.ShowPriority = iPanelPriority;
 

@@ -1,4 +1,3 @@
-using CPImp;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -656,10 +655,10 @@ namespace BelveMex {
       cboxView.SelectedIndex = 0;
 
       //Shortcut locations
-      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.FAVORITES, "Favorites", new EventHandler(this.ShortcutMenuItem_OnClick)));
-      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.LINKS, "Links", new EventHandler(this.ShortcutMenuItem_OnClick)));
-      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.DESKTOP, "Desktop", new EventHandler(this.ShortcutMenuItem_OnClick)));
-      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.QUICK_LAUNCH, "Quick Launch", new EventHandler(this.ShortcutMenuItem_OnClick)));
+      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_FAVORITES, "Favorites", new EventHandler(this.ShortcutMenuItem_OnClick)));
+      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_LINKS, "Links", new EventHandler(this.ShortcutMenuItem_OnClick)));
+      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_DESKTOP, "Desktop", new EventHandler(this.ShortcutMenuItem_OnClick)));
+      contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_QUICK_LAUNCH, "Quick Launch", new EventHandler(this.ShortcutMenuItem_OnClick)));
     }
 
     private void btnShortcut_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
