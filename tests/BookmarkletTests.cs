@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Database")] // sets the current folder, as the import tests do
     public class BookmarkletTests
     {
         [Fact]

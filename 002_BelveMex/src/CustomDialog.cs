@@ -19,6 +19,22 @@ namespace BelveMex
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// The buttons go to the bottom right of the size the dialog has given itself.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			CancelBtn.Location = new Point(ClientSize.Width - CancelBtn.Width - 12, ClientSize.Height - CancelBtn.Height - 12);
+			Applay.Location = new Point(CancelBtn.Left - Applay.Width - 6, CancelBtn.Top);
+			base.OnLoad(e);
+		}
+
+		// Edit dialogs are shown modeless, where a DialogResult alone doesn't close them.
+		private void CancelBtn_Click(object sender, EventArgs e)
+		{
+			Close();
+		}
+
 		#region Designer
 		private void InitializeComponent()
 		{
@@ -56,6 +72,7 @@ namespace BelveMex
 			this.CancelBtn.Size = new System.Drawing.Size(75, 23);
 			this.CancelBtn.TabIndex = 2;
 			this.CancelBtn.Text = "&Cancel";
+			this.CancelBtn.Click += new System.EventHandler(this.CancelBtn_Click);
 			// 
 			// CustomDialog
 			// 

@@ -35,14 +35,20 @@ namespace BelveMex
 
 
 
+        public static int SyncCurrentDB(string syncDbPassword)
+        {
+            return SyncCurrentDB(syncDbPassword, WRTools.GetSyncKeyValue(), true);
+        }
+
         /// <summary>
         /// Returns the helper's exit code, SYNC_ERR if it fails before that, or SYNC_NO_SYNC_FOLDER
         /// when no sync folder is set. The database is closed for the run and always reopened.
+        /// syncFolder holds the other WR.sdf: the sync folder's (bSyncFolder: its sync time and
+        /// dirty flag are then kept) or a copy of a mobile device's.
         /// </summary>
-        public static int SyncCurrentDB(string syncDbPassword)
+        public static int SyncCurrentDB(string syncDbPassword, string syncFolder, bool bSyncFolder)
         {
             
-            string syncFolder = WRTools.GetSyncKeyValue();
 
             if (syncFolder != null && syncFolder.Length > 0)
             {                  
@@ -104,6 +110,7 @@ namespace BelveMex
 
 
                     // try to create time stamp
+                    if (bSyncFolder)
                     try
                     {
                         DateTime syncTime = File.GetLastWriteTimeUtc(syncDB);

@@ -10,7 +10,9 @@ namespace SytarixImport
 {
 	/// <summary>
 	/// Reads the logins (LoginField) and bookmarks (LinksCategories) of other programs, for the
-	/// review in FormImport and then DBInterface.StoreLogins / StoreBookmarks.
+	/// review in FormImport and then DBInterface.StoreLogins / StoreBookmarks. Each one is
+	/// tagged first with the program it comes from, as the Studio's pages list only tagged
+	/// logins and bookmarks.
 	/// </summary>
 	public class ImportTools
 	{
@@ -58,6 +60,7 @@ namespace SytarixImport
 					LinksCategories link = new LinksCategories();
 					link.LinkName = szName;
 					link.LinkTarget = szUrl;
+					link.m_arrCategories.Add("RoboForm");
 					arrBookmarks.Add(link);
 					continue;
 				}
@@ -72,6 +75,7 @@ namespace SytarixImport
 				string szHtmlName, szUserName;
 				login.GetLoginUserName(out szHtmlName, out szUserName, 0);
 				login.UserName = szUserName;
+				login.m_arrCategories.Add("RoboForm");
 				arrLogins.Add(login);
 			}
 			return bFound;
@@ -100,6 +104,7 @@ namespace SytarixImport
 				link.LinkTarget = Decode(Regex.Match(item.Groups[1].Value, "\\bHREF=\"([^\"]*)\"", HTML).Groups[1].Value);
 				link.LinkName = Decode(item.Groups[2].Value);
 				link.LinkNotes = Decode(item.Groups[3].Value);
+				link.m_arrCategories.Add("del.icio.us");
 				foreach (string szTag in Decode(Regex.Match(item.Groups[1].Value, "\\bTAGS=\"([^\"]*)\"", HTML).Groups[1].Value).Split(','))
 					if (szTag.Trim().Length > 0)
 						link.m_arrCategories.Add(szTag.Trim());
@@ -110,7 +115,7 @@ namespace SytarixImport
 
 		/// <summary>
 		/// The Internet shortcuts (.url) under the Favorites folder, named as their files, with
-		/// the names of the subfolders they are in as tags.
+		/// the names of the subfolders they are in as further tags.
 		/// </summary>
 		public static void GetIEFavoritesLinks(out ArrayList arrLinks)
 		{
@@ -124,6 +129,7 @@ namespace SytarixImport
 			{
 				LinksCategories link = new LinksCategories();
 				link.LinkName = Path.GetFileNameWithoutExtension(szFile);
+				link.m_arrCategories.Add("Internet Explorer");
 				foreach (string szLine in File.ReadAllLines(szFile))
 					if (szLine.StartsWith("URL=", StringComparison.OrdinalIgnoreCase))
 						link.LinkTarget = szLine.Substring(4);
@@ -148,6 +154,7 @@ namespace SytarixImport
 				login.UserName = credential.UserName;
 				login.m_arrUserNames.Add(new string[] { String.Empty, credential.UserName });
 				login.m_arrPasswords.Add(new string[] { String.Empty, credential.Password });
+				login.m_arrCategories.Add("Internet Explorer");
 				arrLogins.Add(login);
 			}
 		}

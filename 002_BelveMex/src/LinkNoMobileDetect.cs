@@ -1,0 +1,74 @@
+using System;
+using System.Windows.Forms;
+
+namespace BelveMex
+{
+	/// <summary>
+	/// The Windows Mobile page when ActiveSync finds no device: says so, and Refresh looks again.
+	/// </summary>
+	public class LinkNoMobileDetect : CustomUserControl
+	{
+		private BelveMex.TitleLabel lblTitle;
+		private System.Windows.Forms.Label lblNoDevice;
+		private System.Windows.Forms.Button btnRefresh;
+
+		public LinkNoMobileDetect()
+		{
+			InitializeComponent();
+		}
+
+		private void btnRefresh_Click(object sender, EventArgs e)
+		{
+			MakeRequest(REQUESTS.LOAD_MOBILE_DEVICE);
+		}
+
+		#region Component Designer generated code
+		private void InitializeComponent()
+		{
+			this.lblTitle = new BelveMex.TitleLabel();
+			this.lblNoDevice = new System.Windows.Forms.Label();
+			this.btnRefresh = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// lblTitle
+			// 
+			this.lblTitle.AutoSize = true;
+			this.lblTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))));
+			this.lblTitle.Location = new System.Drawing.Point(4, 0);
+			this.lblTitle.Name = "lblTitle";
+			this.lblTitle.TabIndex = 0;
+			this.lblTitle.Text = "Windows Mobile Classic";
+			// 
+			// lblNoDevice
+			// 
+			this.lblNoDevice.Location = new System.Drawing.Point(80, 64);
+			this.lblNoDevice.Name = "lblNoDevice";
+			this.lblNoDevice.Size = new System.Drawing.Size(500, 40);
+			this.lblNoDevice.TabIndex = 1;
+			this.lblNoDevice.Text = "No Windows Mobile device is connected. Connect the device to this computer through ActiveSync and click Refresh.";
+			// 
+			// btnRefresh
+			// 
+			this.btnRefresh.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnRefresh.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnRefresh.Location = new System.Drawing.Point(547, 455);
+			this.btnRefresh.Name = "btnRefresh";
+			this.btnRefresh.Size = new System.Drawing.Size(80, 24);
+			this.btnRefresh.TabIndex = 2;
+			this.btnRefresh.Text = "Refresh";
+			this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
+			// 
+			// LinkNoMobileDetect
+			// 
+			this.Controls.Add(this.lblTitle);
+			this.Controls.Add(this.lblNoDevice);
+			this.Controls.Add(this.btnRefresh);
+			this.Name = "LinkNoMobileDetect";
+			this.Size = new System.Drawing.Size(643, 492);
+			this.ResumeLayout(false);
+			this.PerformLayout();
+		}
+		#endregion
+	}
+}
