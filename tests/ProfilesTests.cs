@@ -70,14 +70,17 @@ namespace Tests
 			Field<TextBox>(dlg, "textProfileName").Text = "Family";
 			UsrCtrlFFDsg editor = ((SectionInstInfo)Field<ListView>(dlg, "listViewSections").SelectedItems[0].Tag).control;
 			editor.Controls.OfType<TextBox>().First().Text = "Ann";
+			string log = Path.Combine(Environment.GetEnvironmentVariable("WR_HOST"), "log");
+			int nLines = File.Exists(log) ? File.ReadAllLines(log).Length : 0;
 			Field<Button>(dlg, "Applay").PerformClick();
 
 			Assert.Equal(nProfileID, nRefreshed);
 			Assert.Equal("Family", db.GetProfiles(nProfileID).Profiles[0].Name);
 			DataSetTokens.TokensRow first = db.GetTokens(db.GetSections(nProfileID).SectionInst[0].SectionInstID).Tokens[0];
 			Assert.Equal(new object[] { "First name", "Ann" }, new object[] { first.TokenDefName, first.Value });
-			Assert.EndsWith(String.Format(" {0} {1}", (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_PROFILE, nProfileID),
-				File.ReadAllLines(Path.Combine(Environment.GetEnvironmentVariable("WR_HOST"), "log")).Last());
+			// Tests running beside this one may write to the log too.
+			Assert.Contains(String.Format("PostMessage \"BelveMex to WebReplay comm msg\" {0} {1}", (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_PROFILE, nProfileID),
+				File.ReadAllLines(log).Skip(nLines));
 		}
 
 		// A second address can be added and deleted again; the fixed Personal section can't be deleted.
