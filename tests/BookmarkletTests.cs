@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using iPhoneSyncWR;
@@ -38,6 +39,28 @@ namespace Tests
             JArray marks = (JArray)bar[0]["children"];
             Assert.Single(marks);
             Assert.Equal("Log in Mail", (string)marks[0]["name"]);
+        }
+
+        [Fact]
+        public void AutologinScriptChecksTheKeyDecryptsThePasswordFillsTheFieldsAndSubmits()
+        {
+            // a login page stood in for: prompt gives the key, the fields are found by their names
+            string page = "var sent = 0, fields = { user: {}, pass: { form: { submit: function () { sent++; } } } };" +
+                "var prompt = function () { return 'k\u00e9y'; }, alert = function (m) { console.log(m); };" +
+                "var document = { getElementById: function () { return null; }, getElementsByName: function (n) { return [fields[n]]; } };";
+            string vars = "var wrLoginName='Mail';var wrLoginDomain='http://mail.example';var wrUsername='bob';" +
+                "var wrUsernameInfo='{\"INPUT\":{\"@name\":\"user\"}}';var wrPasswordInfo='{\"INPUT\":{\"@name\":\"pass\"}}';" +
+                "var wrPassword='" + CryptoTools.Encrypt("s3cr\u00e8t", "k\u00e9y") + "';var wrPostData='';" +
+                "var wrHash='" + CryptoTools.Hash(CryptoTools.Hash("k\u00e9y")) + "';";
+            string script = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".js");
+            File.WriteAllText(script, page + vars + File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "autologin.js")) +
+                "console.log(fields.user.value + ' ' + fields.pass.value + ' ' + sent);");
+            ProcessStartInfo start = new ProcessStartInfo("node", "\"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
+            using (Process node = Process.Start(start))
+            {
+                Assert.Equal("bob s3cr\u00e8t 1", node.StandardOutput.ReadToEnd().Trim());
+                node.WaitForExit();
+            }
         }
     }
 }

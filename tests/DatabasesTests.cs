@@ -39,6 +39,7 @@ namespace Tests
 			host.Dispose();
 			WRTools.SetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", oldPath);
 			WRWindowsAPI.SetToken(oldToken);
+			formSetup.OpenDatabase();	// DBStatus as it was
 			DBStaticMbr.dbinterface.CloseDatabase();
 			foreach (string dir in dirs)
 				Directory.Delete(dir, true);

@@ -20,5 +20,22 @@ namespace Tests
             Assert.Null(parser["profile"]);
             Assert.Null(parser["tag"]);
         }
+
+        [Fact]
+        public void PasswordStrengthRisesFromNoneToBest()
+        {
+            Assert.Equal(PASSWORD_STRENGTH.PS_NON, WRTools.GetPasswordStrength(""));
+            Assert.Equal(PASSWORD_STRENGTH.PS_WEAK, WRTools.GetPasswordStrength("abc12"));
+            Assert.Equal(PASSWORD_STRENGTH.PS_MEDIUM, WRTools.GetPasswordStrength("abcdef12"));
+            Assert.Equal(PASSWORD_STRENGTH.PS_STRONG, WRTools.GetPasswordStrength("Abcdef12"));
+            Assert.Equal(PASSWORD_STRENGTH.PS_BEST, WRTools.GetPasswordStrength("Abcdef12!xyz"));
+        }
+
+        // RL.dll refuses (stubs/native/RL.c): no licence, so the demo state.
+        [Fact]
+        public void IsDemoVRSReportsDemoWhenTheLicenceLibraryRefuses()
+        {
+            Assert.True(WRTools.IsDemoVRS());
+        }
     }
 }

@@ -14,6 +14,7 @@ namespace BelveMex
 	{
 		private bool m_bChecked = false;
 		private Rectangle m_boxBounds = Rectangle.Empty;
+		private DataGridView m_grid;
 
 		public event CheckBoxClickedHandler OnCheckBoxClicked;
 
@@ -30,16 +31,26 @@ namespace BelveMex
 				m_bChecked ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal);
 		}
 
-		protected override void OnMouseClick(DataGridViewCellMouseEventArgs e)
+		// Mono's grid gives header cells no mouse calls; both it and .NET raise the grid's ColumnHeaderMouseClick.
+		protected override void OnDataGridViewChanged()
 		{
-			if (m_boxBounds.Contains(e.Location))
+			base.OnDataGridViewChanged();
+			if (m_grid != null)
+				m_grid.ColumnHeaderMouseClick -= grid_ColumnHeaderMouseClick;
+			m_grid = this.DataGridView;
+			if (m_grid != null)
+				m_grid.ColumnHeaderMouseClick += grid_ColumnHeaderMouseClick;
+		}
+
+		private void grid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+		{
+			if (e.ColumnIndex == this.ColumnIndex && m_boxBounds.Contains(e.Location))
 			{
 				m_bChecked = !m_bChecked;
 				if (OnCheckBoxClicked != null)
 					OnCheckBoxClicked(m_bChecked);
 				this.DataGridView.InvalidateCell(this);
 			}
-			base.OnMouseClick(e);
 		}
 	}
 }

@@ -27,14 +27,14 @@ namespace BelveMex
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			int nResult = DBSync.SYNC_ERR;
-			// The copy's folder plays the sync folder; the device keeps no icons.
+			// The copy's folder plays the sync folder, with the Icons folder that the helper fills.
 			string szFolder = Path.Combine(Path.GetTempPath(), "WRMobile");
 			string szDb = Path.Combine(szFolder, "WR.sdf");
 			try
 			{
 				if (Directory.Exists(szFolder))
 					Directory.Delete(szFolder, true);
-				Directory.CreateDirectory(szFolder);
+				Directory.CreateDirectory(Path.Combine(szFolder, "Icons"));
 				// With no database on the device yet, the helper copies the current one.
 				m_rapiMgr.CopyDBFromDevice(szDb);
 				nResult = DBSync.SyncCurrentDB(null, szFolder, false);
@@ -79,6 +79,8 @@ namespace BelveMex
 			// 
 			// lblDevice
 			// 
+			this.lblDevice.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.lblDevice.Location = new System.Drawing.Point(80, 64);
 			this.lblDevice.Name = "lblDevice";
 			this.lblDevice.Size = new System.Drawing.Size(500, 40);

@@ -42,6 +42,8 @@ namespace BelveMex
 			// 
 			// lblNoActiveSync
 			// 
+			this.lblNoActiveSync.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.lblNoActiveSync.Location = new System.Drawing.Point(80, 64);
 			this.lblNoActiveSync.Name = "lblNoActiveSync";
 			this.lblNoActiveSync.Size = new System.Drawing.Size(500, 40);

@@ -42,6 +42,8 @@ namespace BelveMex
 			// 
 			// lblNoDevice
 			// 
+			this.lblNoDevice.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.lblNoDevice.Location = new System.Drawing.Point(80, 64);
 			this.lblNoDevice.Name = "lblNoDevice";
 			this.lblNoDevice.Size = new System.Drawing.Size(500, 40);

@@ -68,7 +68,11 @@ namespace BelveMex
                     int loginSiteID = Convert.ToInt32(lSqlReader["LoginSiteID"]);
                     // The value order must match the column order fixed by FormatGrid: Key, Sync,
                     // LoginName, SiteName, LoginSiteID.
-                    dataGridLogins.Rows.Add(new object[] {reqKey, reqSync, loginName, site, loginSiteID});
+                    // The row gets its values before it joins the grid (as .NET's Rows.Add does; Mono's
+                    // would raise CellValueChanged on a half-filled row).
+                    DataGridViewRow row = (DataGridViewRow)dataGridLogins.RowTemplate.Clone();
+                    row.CreateCells(dataGridLogins, new object[] {reqKey, reqSync, loginName, site, loginSiteID});
+                    dataGridLogins.Rows.Add(row);
                 }
                 catch (System.Exception e)
                 {
@@ -268,6 +272,7 @@ namespace BelveMex
                 // Set the checkbox on each row as per the header checkbox
                 row.Cells[0].Value = state;
             }
+            dataGridLogins.CancelEdit(); // else Mono's EndEdit puts back the current cell's value from BeginEdit
             dataGridLogins.EndEdit();
         }
         // Handle Header Checkbox went clicked
@@ -283,6 +288,7 @@ namespace BelveMex
                 // Set the checkbox on each row as per the header checkbox
                 row.Cells[1].Value = state;
             }
+            dataGridLogins.CancelEdit(); // else Mono's EndEdit puts back the current cell's value from BeginEdit
             dataGridLogins.EndEdit();
         }
 

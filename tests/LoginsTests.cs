@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BelveMex;
+using EldaFen;
+using Xunit;
+
+namespace Tests
+{
+	// The Logins page and its add, edit and history dialogs (J18-J22), driven through their own
+	// handlers on a copy of the template.
+	[Collection("Database")]
+	public class LoginsTests : IDisposable
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+		private readonly Form host = new Form();
+		private LinkLogins page;
+
+		public LoginsTests()
+		{
+			bool bInvalidPwd;
+			Assert.True(DBStaticMbr.dbinterface.OpenDatabase(TestDb.FreshCopy(), "", out bInvalidPwd));
+			OpenPage();
+		}
+
+		public void Dispose()
+		{
+			foreach (FormLoginProperties f in Application.OpenForms.OfType<FormLoginProperties>().ToArray())
+				f.Close();
+			host.Dispose();
+			DBStaticMbr.dbinterface.CloseDatabase();
+		}
+
+		// Add (J19) with a new tag, which the dialog offers to create; the page lists the login
+		// once, with that tag and its site's host (J18).
+		[Fact]
+		public void AddedLoginWithNewTagIsListedOnceWithIt()
+		{
+			List<string> asked = Add("Mail", "https://mail.example.org/login", "s3cret", "Inbox");
+			Assert.Contains("Inbox", asked.Single());
+			OpenPage();
+			Assert.Equal(new[] { "Mail", "joe", "Inbox", "mail.example.org" },
+				Items("Mail").Single().SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+		}
+
+		// Edit (J20): a new password through Change, then Save; the old one is in the history (J21).
+		[Fact]
+		public void ChangedPasswordLeavesTheOldOneInTheHistory()
+		{
+			Add("Bank", "bank.example.org", "old-pass", "Inbox");
+			int nID = Edit("Bank");
+			FormLoginProperties edit = Application.OpenForms.OfType<FormLoginProperties>().Single();
+			Answering(() => Click(edit, "btnChangePassword"), change =>
+			{
+				Get<TextBox>(change, "txtPass1").Text = "new-pass";
+				Click(change, "Applay");
+			});
+			Assert.Empty(Answering(() => Click(edit, "Applay"), null));	// Save
+			Assert.Equal("new-pass", DBStaticMbr.dbinterface.GetLogins(nID).Logins[0].Password1);
+			using (FormPasswordHistory history = new FormPasswordHistory(nID))
+				Assert.Equal("old-pass", Get<ListView>(history, "listViewHistory").Items.Cast<ListViewItem>().Single().SubItems[1].Text);
+		}
+
+		// Delete (J22), once confirmed, hides the login and closes its open editor.
+		[Fact]
+		public void DeletedLoginIsHiddenAndItsEditorClosed()
+		{
+			Add("Shop", "shop.example.org", "pw", "Inbox");
+			int nID = Edit("Shop");
+			Assert.Single(Answering(() => Click(page, "btnDelete"), null));
+			Assert.Empty(Items("Shop"));
+			Assert.Equal(0, DBStaticMbr.dbinterface.GetLogins(nID).Logins.Count);
+			Assert.Empty(Application.OpenForms.OfType<FormLoginProperties>());
+		}
+
+		// The add dialog refuses a login without a site or a password, saying why.
+		[Theory]
+		[InlineData("", "pw", "Plase enter the site you wish to sign in to.")]
+		[InlineData("site.example.org", "", "Plase set a password for your login.")]
+		public void AddRefusesALoginWithoutSiteOrPassword(string site, string pass, string message)
+		{
+			Assert.Equal(new[] { message }, Add("Nope", site, pass, "Inbox"));
+			Assert.Empty(Items("Nope"));
+		}
+
+		// Shows a new page (its Load lists the logins) in the test's window.
+		private void OpenPage()
+		{
+			Assert.Empty(Answering(() =>
+			{
+				page = new LinkLogins();
+				host.Controls.Clear();
+				host.Controls.Add(page);
+				host.Show();
+			}, null));
+		}
+
+		private ListViewItem[] Items(string name)
+		{
+			return Get<ListView>(page, "listViewLogins").Items.Cast<ListViewItem>().Where(i => i.Text == name).ToArray();
+		}
+
+		// The page's Add, with its dialog filled in and given up when it refuses.
+		private List<string> Add(string name, string site, string pass, string tags)
+		{
+			return Answering(() => Click(page, "btnAdd"), dlg =>
+			{
+				Get<TextBox>(dlg, "txtName").Text = name;
+				Get<TextBox>(dlg, "txtSite").Text = site;
+				Get<TextBox>(dlg, "txtUser").Text = "joe";
+				Get<TextBox>(dlg, "txtPass").Text = pass;
+				Get<TextBox>(dlg, "txtCateg").Text = tags;
+				Click(dlg, "Applay");
+				if (dlg.DialogResult != DialogResult.OK)
+					Click(dlg, "CancelBtn");
+			});
+		}
+
+		// The page's Edit on the login: its editor opens (not modal); returns the login's id.
+		private int Edit(string name)
+		{
+			ListViewItem item = Items(name).Single();
+			item.Selected = true;
+			Assert.Empty(Answering(() => Click(page, "btnProperties"), null));
+			return (int)item.Tag.GetType().GetProperty("LoginID").GetValue(item.Tag, null);	// LoginInfo is internal
+		}
+
+		// Runs act and answers, from a timer, the modal windows the code opens on the way (on this
+		// thread): a message box with Yes (or OK), any other dialog with answer. Any still open
+		// after 10 s is cancelled, so no test waits on a window nobody closes. Returns the
+		// messages' texts.
+		private static List<string> Answering(Action act, Action<Form> answer)
+		{
+			List<string> texts = new List<string>();
+			HashSet<Form> seen = new HashSet<Form>();
+			DateTime start = DateTime.Now;
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 50;
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired).ToArray())
+					{
+						if (DateTime.Now - start > TimeSpan.FromSeconds(10))
+							f.DialogResult = DialogResult.Cancel;
+						else if (!seen.Add(f))
+							continue;
+						else if (f.GetType().GetField("msgbox_text", Any) != null)	// Mono's MessageBox
+						{
+							texts.Add(Get<string>(f, "msgbox_text"));
+							f.DialogResult = Get<MessageBoxButtons>(f, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+						}
+						else
+							f.BeginInvoke(answer, f);	// outside the tick, which must go on for the boxes it opens
+					}
+				};
+				timer.Start();
+				act();
+			}
+			return texts;
+		}
+
+		private static T Get<T>(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo fi = t.GetField(name, Any | BindingFlags.DeclaredOnly);
+				if (fi != null)
+					return (T)fi.GetValue(o);
+			}
+			throw new MissingFieldException(o.GetType().Name, name);
+		}
+
+		private static void Click(object o, string name)
+		{
+			Get<Button>(o, name).PerformClick();
+		}
+	}
+}
