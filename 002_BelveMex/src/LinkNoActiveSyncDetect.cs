@@ -46,7 +46,7 @@ namespace BelveMex
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.lblNoActiveSync.Location = new System.Drawing.Point(80, 64);
 			this.lblNoActiveSync.Name = "lblNoActiveSync";
-			this.lblNoActiveSync.Size = new System.Drawing.Size(500, 40);
+			this.lblNoActiveSync.Size = new System.Drawing.Size(500, 60);
 			this.lblNoActiveSync.TabIndex = 1;
 			this.lblNoActiveSync.Text = "ActiveSync was not found on this computer. Web Replay synchronizes with a Windows Mobile device through ActiveSync: install it, connect the device and click Refresh.";
 			// 
