@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -9,8 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-	// The Logins page and its add, edit and history dialogs (J18-J22), driven through their own
-	// handlers on a copy of the template.
+	// The Logins page and its add, edit, history and print dialogs (J18-J23), driven through
+	// their own handlers on a copy of the template.
 	[Collection("Database")]
 	public class LoginsTests : IDisposable
 	{
@@ -22,6 +23,7 @@ namespace Tests
 		{
 			bool bInvalidPwd;
 			Assert.True(DBStaticMbr.dbinterface.OpenDatabase(TestDb.FreshCopy(), "", out bInvalidPwd));
+			DBStatus.DatabasePasswordStrength = PASSWORD_STRENGTH.PS_NON;	// the copy has no master password
 			OpenPage();
 		}
 
@@ -41,8 +43,11 @@ namespace Tests
 			List<string> asked = Add("Mail", "https://mail.example.org/login", "s3cret", "Inbox");
 			Assert.Contains("Inbox", asked.Single());
 			OpenPage();
-			Assert.Equal(new[] { "Mail", "joe", "Inbox", "mail.example.org" },
-				Items("Mail").Single().SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+			Assert.Equal(new[] { "Mail", "joe", "Inbox", "mail.example.org" }, Texts(Items("Mail").Single()));
+			// The expiration date and password columns (no master password: not asked for).
+			Get<CheckBox>(page, "chkExpDate").Checked = true;
+			Assert.Empty(Answering(() => Get<CheckBox>(page, "chkShowPass").Checked = true, null));
+			Assert.Equal(new[] { "Mail", "", "joe", "s3cret" }, Texts(Items("Mail").Single()).Take(4));
 		}
 
 		// Edit (J20): a new password through Change, then Save; the old one is in the history (J21).
@@ -52,11 +57,11 @@ namespace Tests
 			Add("Bank", "bank.example.org", "old-pass", "Inbox");
 			int nID = Edit("Bank");
 			FormLoginProperties edit = Application.OpenForms.OfType<FormLoginProperties>().Single();
-			Answering(() => Click(edit, "btnChangePassword"), change =>
+			Assert.Empty(Answering(() => Click(edit, "btnChangePassword"), change =>
 			{
 				Get<TextBox>(change, "txtPass1").Text = "new-pass";
 				Click(change, "Applay");
-			});
+			}));
 			Assert.Empty(Answering(() => Click(edit, "Applay"), null));	// Save
 			Assert.Equal("new-pass", DBStaticMbr.dbinterface.GetLogins(nID).Logins[0].Password1);
 			using (FormPasswordHistory history = new FormPasswordHistory(nID))
@@ -73,6 +78,24 @@ namespace Tests
 			Assert.Empty(Items("Shop"));
 			Assert.Equal(0, DBStaticMbr.dbinterface.GetLogins(nID).Logins.Count);
 			Assert.Empty(Application.OpenForms.OfType<FormLoginProperties>());
+		}
+
+		// Print list (J23) previews each login with its site, user name and password.
+		[Fact]
+		public void PrintListPreviewsTheLoginsWithTheirPasswords()
+		{
+			Add("Mail", "mail.example.org", "s3cret", "Inbox");
+			string[] entry = null;
+			int nPages = 0;
+			Assert.Empty(Answering(() => Click(page, "btnPrint"), print =>
+			{
+				entry = Get<ArrayList>(print, "m_arrEntries").Cast<string[]>().Single();
+				nPages = Get<FlowLayoutPanel>(print, "panelPages").Controls.Count;
+				Click(print, "CancelBtn");
+			}));
+			Assert.Equal("Mail", entry[0]);
+			Assert.Equal(new[] { "Site: mail.example.org", "User name: joe", "Password: s3cret", "" }, entry[1].Split('\n').Select(l => l.Trim()));
+			Assert.Equal(1, nPages);
 		}
 
 		// The add dialog refuses a login without a site or a password, saying why.
@@ -95,6 +118,11 @@ namespace Tests
 				host.Controls.Add(page);
 				host.Show();
 			}, null));
+		}
+
+		private static IEnumerable<string> Texts(ListViewItem item)
+		{
+			return item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text);
 		}
 
 		private ListViewItem[] Items(string name)
@@ -134,6 +162,7 @@ namespace Tests
 		private static List<string> Answering(Action act, Action<Form> answer)
 		{
 			List<string> texts = new List<string>();
+			Exception error = null;
 			HashSet<Form> seen = new HashSet<Form>();
 			DateTime start = DateTime.Now;
 			using (Timer timer = new Timer())
@@ -152,13 +181,19 @@ namespace Tests
 							texts.Add(Get<string>(f, "msgbox_text"));
 							f.DialogResult = Get<MessageBoxButtons>(f, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
 						}
-						else
-							f.BeginInvoke(answer, f);	// outside the tick, which must go on for the boxes it opens
+						else if (answer != null)	// outside the tick, which must go on for the boxes it opens
+							f.BeginInvoke((MethodInvoker)delegate
+							{
+								try { answer(f); }
+								catch (Exception e) { error = e; f.DialogResult = DialogResult.Cancel; }
+							});
 					}
 				};
 				timer.Start();
 				act();
 			}
+			if (error != null)
+				throw new Exception("answering a dialog", error);
 			return texts;
 		}
 

@@ -1,10 +1,12 @@
 using System;
 using System.IO;
 
+// The Studio's state is static (DBStaticMbr.dbinterface, DBStatus, the registry, the host's log):
+// no two tests run at the same time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
-	// Tests that use the shared DBStaticMbr.dbinterface go in [Collection("Database")], so they
-	// don't run at the same time.
 	public static class TestDb
 	{
 		// A copy of the template bin/WR.sdf, with bin/Icons, in a new temp folder; returns its path.
