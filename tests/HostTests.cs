@@ -12,13 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-	// Tests that take the stand-in host down or sign the Studio in to it run alone, after all the
-	// others (so none beside them loses the host or DBStaticMbr.dbinterface).
-	[CollectionDefinition("Host", DisableParallelization = true)]
-	public class HostCollection { }
-
 	// WRComm and the stand-in host (stubs/host, stubs/native/user32.c).
-	[Collection("Host")]
+	[Collection("Database")]
 	public class HostTests : IDisposable
 	{
 		static readonly string Host = Environment.GetEnvironmentVariable("WR_HOST");

@@ -11,7 +11,7 @@ namespace Tests
 {
 	// The Studio's start (formSetup.Main) piece by piece, on the host's storage with the template's
 	// empty password; without the host it refuses (HostTests).
-	[Collection("Host")]
+	[Collection("Database")]
 	public class StartTests : IDisposable
 	{
 		private readonly DBInterface db = DBStaticMbr.dbinterface;

@@ -376,8 +376,7 @@ namespace BelveMex
             Applay.Enabled = false;
 
             Applay.Click += new EventHandler(Applay_Click);
-            // The text is appended to whatever Applay already shows.
-            Applay.Text += "&Save";
+            Applay.Text = "&Save";
             m_fCategChanged = false;
             m_fIconChanged = false;
             m_fTaskChanged = false;
