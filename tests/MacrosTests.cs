@@ -15,7 +15,7 @@ namespace Tests
 	public class MacrosTests : IDisposable
 	{
 		private readonly DBInterface db = DBStaticMbr.dbinterface;
-		private int nMacroID, nIconID;
+		private int nMacroID, nIconID, nWorkID;
 
 		public MacrosTests()
 		{
@@ -24,6 +24,7 @@ namespace Tests
 			string szIconName;
 			Assert.True(db.GetFirstIcon(null, out szIconName, out nIconID));
 			Assert.True(db.AddCategory(null, "Work", nIconID));
+			nWorkID = db.GetLastID(null);
 			Assert.True(db.AddCategory(null, "Home", nIconID));
 			nMacroID = AddTask("Mail.box", 0, 0);
 		}
@@ -98,6 +99,20 @@ namespace Tests
 			foreach (string tag in new[] { "Work", "Home" })
 				Assert.Contains("URL=webreplay:task?id=" + nMacroID + "&name=Mail.box\r\n",
 					File.ReadAllText(Path.Combine(dir, "Web Replay", tag, "Mail.box.url")));
+		}
+
+		// A tag's Favorites shortcut is its folder, holding a shortcut to each of its macros.
+		[Fact]
+		public void TagShortcutInFavoritesHoldsItsMacros()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(dir);
+			Environment.CurrentDirectory = dir;
+			string szErr;
+			Assert.True(ShortcutTools.ShortcutMgr.CreateCategoryShortcut(nWorkID, "Work", "",
+				ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_FAVORITES, out szErr));
+			Assert.Contains("URL=webreplay:task?id=" + nMacroID + "&name=Mail.box\r\n",
+				File.ReadAllText(Path.Combine(dir, "Web Replay", "Work", "Mail.box.url")));
 		}
 
 		// The scheduled task is named after the cleaned macro name and runs WRScheduler.exe, beside

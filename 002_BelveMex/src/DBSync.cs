@@ -137,7 +137,7 @@ namespace BelveMex
                 {
                     // restore old token in case we have some error
                     if (
-                        retVal != SYNC_OK_PWD_CHANGED &&
+                        (retVal & SYNC_OK_PWD_CHANGED) == 0 &&
                         currToken.Length > 0)
                     {
                         // The saved token is put back unless the helper reported a password

@@ -118,7 +118,7 @@ public class ShortcutMgr
                     // Task names are cleaned here because, unlike the category name, they come
                     // straight from the database.
                     strTaskName = myRegex.Replace( strTaskName, " " );
-                    if (!CreateUrlFile(taskrow.ObjectID, strTaskName, true, strIcon, strCategoryFolder, out strFileName) )
+                    if (!CreateUrlFile(taskrow.ObjectID, strTaskName, false, strIcon, strCategoryFolder, out strFileName) )
                     {
                         strErr = string.Format("Cannot create file {0}", strFileName);
                         return false;
