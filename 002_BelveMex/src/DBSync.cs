@@ -109,8 +109,8 @@ namespace BelveMex
                     retVal = p.ExitCode;
 
 
-                    // try to create time stamp
-                    if (bSyncFolder)
+                    // try to create time stamp, for a sync that went through
+                    if (bSyncFolder && (retVal & (SYNC_ERR | SYNC_CANCELED)) == 0)
                     try
                     {
                         DateTime syncTime = File.GetLastWriteTimeUtc(syncDB);
