@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Data.SqlServerCe;
 using WRCommunication;
@@ -19,6 +20,10 @@ namespace BelveMex
 			EldaFen.DBStaticMbr.dbinterface.CloseDatabase();
 			WRComm.WRCloseDB(true);
 			WRTools.SetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", szDbFolder);
+			// A local database (in ApplicationData\Obvelin\WebReplay) becomes the local one too, as
+			// the pages tell USB from local by StorageCurrentPath != StorageLocalPath.
+			if (Path.GetDirectoryName(Path.GetFullPath(szDbFolder)) == Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Obvelin"), "WebReplay"))
+				WRTools.SetRegistryValue(WRTools.Obvelin, "StorageLocalPath", szDbFolder);
 			WRWindowsAPI.SetToken(szPassword);
 			WRComm.WROpenDB();
 			formSetup.OpenDatabase();

@@ -638,7 +638,7 @@ namespace BelveMex
     /// </summary>
     private bool ChangeIconForTask(SqlCeTransaction trans)
     {
-      int nIndex = m_IconPath.LastIndexOf("\\");
+      int nIndex = m_IconPath.LastIndexOf(Path.DirectorySeparatorChar);
       string szIconPath = m_IconPath;
 
       string szBaseIconDir = m_IconFolder;
@@ -666,7 +666,7 @@ namespace BelveMex
         szIconPath = m_IconPath;
       }
 
-      nIndex = szIconPath.LastIndexOf("\\");
+      nIndex = szIconPath.LastIndexOf(Path.DirectorySeparatorChar);
       
       // Strip folder and extension to get the icon name stored in the database, e.g.
       // "C:\icons\star.ico" gives "star".
@@ -692,7 +692,7 @@ namespace BelveMex
 
       // The save counts as successful only if the icon now exists in the icon folder as name +
       // ".ico". Otherwise false leads to a rollback.
-      string szIconPath2 = szBaseIconDir + "\\" + szIconName + ".ico";
+      string szIconPath2 = szBaseIconDir + Path.DirectorySeparatorChar + szIconName + ".ico";
       if (File.Exists(szIconPath2))
       {
         IconPath = szIconPath2;

@@ -131,6 +131,7 @@ namespace BelveMex
 			this.panelBackground.Controls.Add(this.gridLogins);
 			this.panelBackground.Controls.Add(this.lblBookmarks);
 			this.panelBackground.Controls.Add(this.gridBookmarks);
+			this.panelBackground.Size = new System.Drawing.Size(600, 373);
 			// 
 			// lblLogins
 			// 

@@ -1300,7 +1300,7 @@ namespace BelveMex
 		{
 			// If the selected icon is not in the icons path
 			// then copy that file to the path
-			int delim = m_szIconPath.LastIndexOf("\\");
+			int delim = m_szIconPath.LastIndexOf(Path.DirectorySeparatorChar);
 			string szPath = m_szIconPath;
 			string szIconPath = m_IconFolder;
 			szPath = szPath.Remove(delim, szPath.Length - delim);
@@ -1321,7 +1321,7 @@ namespace BelveMex
 				szPath = m_szIconPath;
 
 			// Remove absoute file path - extract file name without extension
-			delim = szPath.LastIndexOf("\\");
+			delim = szPath.LastIndexOf(Path.DirectorySeparatorChar);
 			// Keeps only the file name without extension, so "…\site.ico" becomes "site". Only
 			// this name is stored in the database.
 			string szIconName = szPath.Remove(0, delim + 1);
@@ -1355,7 +1355,7 @@ namespace BelveMex
 			}
 
 			// Remove absolute path - construct local path
-			IconPath = szIconPath + "\\" + szIconName + ".ico";
+			IconPath = szIconPath + Path.DirectorySeparatorChar + szIconName + ".ico";
 			return true;
 		}
 		private void txtNote_TextChanged(object sender, System.EventArgs e)

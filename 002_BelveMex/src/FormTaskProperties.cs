@@ -667,7 +667,7 @@ namespace BelveMex
         /// </summary>
         private bool ChangeIconForTask(SqlCeTransaction trans)
         {
-            int n = m_szIconPath.LastIndexOf("\\");
+            int n = m_szIconPath.LastIndexOf(Path.DirectorySeparatorChar);
 
             //daca icon-ul nu e in folderul icons il bag acolo
             
@@ -701,7 +701,7 @@ namespace BelveMex
                     szIcons = m_szIconPath;
                 }
 
-            n = szIcons.LastIndexOf("\\");
+            n = szIcons.LastIndexOf(Path.DirectorySeparatorChar);
             // File name without folder and extension: "C:\icons\a.ico" gives "a". This needs a dot
             // in the name; the dialog filter only offers .ico files.
             string IconName = szIcons.Remove(0, n + 1);//iconName
@@ -725,7 +725,7 @@ namespace BelveMex
 
             // Rebuilds the path from the icon folder. If the file is not there, the save is rolled
             // back even though the database steps succeeded.
-            szIcons = szFolder + "\\" + IconName + ".ico";
+            szIcons = szFolder + Path.DirectorySeparatorChar + IconName + ".ico";
             if (File.Exists(szIcons))
             {
                 IconPath = szIcons;

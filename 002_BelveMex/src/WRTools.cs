@@ -214,7 +214,9 @@ namespace BelveMex
 
 		public static void DeleteSyncKey(string UserName)
 		{
-			DeleteRegistryValue(WRTools.Obvelin, string.Format("Sync{0}", UserName));
+			DeleteRegistryValue(WRTools.Obvelin, string.Format("SyncDir-{0}", UserName));
+			DeleteRegistryValue(WRTools.Obvelin, string.Format("SyncTime-{0}", UserName));
+			DeleteRegistryValue(WRTools.Obvelin, string.Format("SyncDirty-{0}", UserName));
 		}
 		#endregion
 
