@@ -729,8 +729,10 @@ namespace BelveMex
 					}
 				}
 
-				// 4. Remove login from categories
+				// 4. Remove login from categories, and its task from them, as it gets the login's ones again
 				fSuccess = DBStaticMbr.dbinterface.RemoveLoginFromCategories(DBStaticMbr.transaction, m_nLoginID);
+				if(fSuccess && -1 != nDefaultTaskID)
+					fSuccess = DBStaticMbr.dbinterface.RemoveTaskFromCategories(DBStaticMbr.transaction, nDefaultTaskID);
 
 				if(!fSuccess)
 				{
