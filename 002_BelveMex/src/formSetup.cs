@@ -199,6 +199,7 @@ namespace BelveMex
             this.textBoxSearch.Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
             this.textBoxSearch.Name = "textBoxSearch";
             this.textBoxSearch.RightToLeft = System.Windows.Forms.RightToLeft.No;
+            this.textBoxSearch.AutoSize = false; // Mono would size it to its (empty) text
             this.textBoxSearch.Size = new System.Drawing.Size(300, 28);
             this.textBoxSearch.Leave += new System.EventHandler(this.textBoxSearch_Leave);
             this.textBoxSearch.Enter += new System.EventHandler(this.textBoxSearch_Enter);
