@@ -46,16 +46,8 @@ namespace BelveMex
 				nResult = DBSync.SYNC_ERR;
 			}
 			Cursor.Current = Cursors.Default;
-			if ((nResult & DBSync.SYNC_CANCELED) != 0)
-				lblResult.Text = "The synchronization was canceled.";
-			else if ((nResult & DBSync.SYNC_ERR) != 0)
-				lblResult.Text = "The synchronization failed. Check that the device is still connected.";
-			else if (nResult == DBSync.SYNC_OK_NO_CHANGES)
-				lblResult.Text = "The databases were already the same.";
-			else if ((nResult & DBSync.SYNC_OK_PWD_CHANGED) != 0)
-				lblResult.Text = "The databases are synchronized. The master password is now the one of the device's database.";
-			else
-				lblResult.Text = "The databases are synchronized.";
+			lblResult.Text = LinkSyncComputers.ResultText(nResult,
+				"The synchronization failed. Check that the device is still connected.", "the device's database");
 		}
 
 		#region Component Designer generated code

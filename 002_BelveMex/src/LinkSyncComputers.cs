@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows.Forms;
 
 namespace BelveMex
@@ -27,9 +26,8 @@ namespace BelveMex
 		private void ShowSyncState()
 		{
 			txtFolder.Text = WRTools.GetSyncKeyValue();
-			// DBSync writes SyncTime-<folder of the database> as "Y M D h m s ms" in UTC.
-			string szKey = string.Format("SyncTime-{0}", Path.GetFileName(Path.GetDirectoryName(DBStatus.DatabasePath)));
-			string szTime = WRTools.GetRegistryValue(WRTools.Obvelin, szKey, null, false) as string;
+			// DBSync writes the sync time as "Y M D h m s ms" in UTC.
+			string szTime = WRTools.GetRegistryValue(WRTools.Obvelin, WRTools.GetSyncTimeKeyName(), null, false) as string;
 			lblLastSync.Text = "Last sync: never";
 			if (szTime != null)
 			{
@@ -62,19 +60,26 @@ namespace BelveMex
 			Cursor.Current = Cursors.WaitCursor;
 			int nResult = DBSync.SyncCurrentDB(null);
 			Cursor.Current = Cursors.Default;
-			if (nResult == DBSync.SYNC_NO_SYNC_FOLDER)
-				lblResult.Text = "Choose the sync folder first.";
-			else if ((nResult & DBSync.SYNC_CANCELED) != 0)
-				lblResult.Text = "The synchronization was canceled.";
-			else if ((nResult & DBSync.SYNC_ERR) != 0)
-				lblResult.Text = "The synchronization failed.";
-			else if (nResult == DBSync.SYNC_OK_NO_CHANGES)
-				lblResult.Text = "The databases were already the same.";
-			else if ((nResult & DBSync.SYNC_OK_PWD_CHANGED) != 0)
-				lblResult.Text = "The databases are synchronized. The master password is now the one of the sync folder's database.";
-			else
-				lblResult.Text = "The databases are synchronized.";
+			lblResult.Text = ResultText(nResult, "The synchronization failed.", "the sync folder's database");
 			ShowSyncState();
+		}
+
+		/// <summary>
+		/// A sync helper's result in words; szOther names the other database.
+		/// </summary>
+		internal static string ResultText(int nResult, string szFailed, string szOther)
+		{
+			if (nResult == DBSync.SYNC_NO_SYNC_FOLDER)
+				return "Choose the sync folder first.";
+			if ((nResult & DBSync.SYNC_CANCELED) != 0)
+				return "The synchronization was canceled.";
+			if ((nResult & DBSync.SYNC_ERR) != 0)
+				return szFailed;
+			if (nResult == DBSync.SYNC_OK_NO_CHANGES)
+				return "The databases were already the same.";
+			if ((nResult & DBSync.SYNC_OK_PWD_CHANGED) != 0)
+				return "The databases are synchronized. The master password is now the one of " + szOther + ".";
+			return "The databases are synchronized.";
 		}
 
 		#region Component Designer generated code

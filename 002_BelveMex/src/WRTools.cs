@@ -176,7 +176,7 @@ namespace BelveMex
 			return string.Format("SyncDir-{0}", SyncKey);
 		}
 
-		private static string GetSyncTimeKeyName()
+		internal static string GetSyncTimeKeyName()
 		{
 			string SyncKey = System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(DBStatus.DatabasePath));
 			return string.Format("SyncTime-{0}", SyncKey);
