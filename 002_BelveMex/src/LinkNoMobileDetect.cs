@@ -9,7 +9,7 @@ namespace BelveMex
 	public class LinkNoMobileDetect : CustomUserControl
 	{
 		private BelveMex.TitleLabel lblTitle;
-		private System.Windows.Forms.Label lblNoDevice;
+		protected System.Windows.Forms.Label lblNoDevice;
 		private System.Windows.Forms.Button btnRefresh;
 
 		public LinkNoMobileDetect()
