@@ -77,7 +77,6 @@ namespace BelveMex
 			// Applay
 			// 
 			this.Applay.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.Applay.Location = new System.Drawing.Point(307, 187);
 			this.Applay.Text = "&Close";
 			// 
 			// CancelBtn

@@ -58,13 +58,11 @@ namespace BelveMex
 			// 
 			// Applay
 			// 
-			this.Applay.Location = new System.Drawing.Point(472, 612);
 			this.Applay.Text = "&Print";
 			this.Applay.Click += new System.EventHandler(this.Applay_Click);
 			// 
 			// CancelBtn
 			// 
-			this.CancelBtn.Location = new System.Drawing.Point(553, 612);
 			this.CancelBtn.Text = "&Close";
 			// 
 			// FormPrint

@@ -74,7 +74,6 @@ namespace BelveMex
 			// 
 			// CancelBtn
 			// 
-			this.CancelBtn.Location = new System.Drawing.Point(387, 265);
 			this.CancelBtn.Text = "&Close";
 			// 
 			// FormShowLoginsForTaskID
