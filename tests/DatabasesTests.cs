@@ -123,16 +123,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void NewDatabaseIsMadeFromTheTemplateAfterTheTrialIsAccepted()
+		public void YesOnTheTrialOfferRunsNoGatedJobWhenTheTrialIsRefused()
+		{
+			LinkStorage page = Show(new LinkStorage());
+			int nDatabases = ((ListBox)Field(page, "listBoxStorage")).Items.Count;
+			bool bAllowed = true;
+			Action<Form> yes = dlg => ((Button)dlg.Controls.Find("Applay", true)[0]).PerformClick();
+			// The stand-in's licence state is "free" and it refuses to start the trial.
+			Assert.Equal(new[] { "FormProposeTrial" }, Answer(() => bAllowed = WRTools.CheckDemoFeature(page), yes));
+			Assert.False(bAllowed);
+			Assert.Equal(new[] { "FormProposeTrial" }, Answer(() => Click(page, "btnCreate_Click"), yes));
+			Assert.Equal(nDatabases, ((ListBox)Field(page, "listBoxStorage")).Items.Count);
+		}
+
+		// Behind the licence gate: what New does once the gate lets it through.
+		[Fact]
+		public void NewDatabaseIsMadeFromTheTemplate()
 		{
 			LinkStorage page = Show(new LinkStorage());
 			string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			dirs.Add(Path.Combine(storage, name));
-			List<string> seen = Answer(() => Click(page, "btnCreate_Click"),
-				dlg => ((Button)dlg.Controls.Find("Applay", true)[0]).PerformClick(),
+			List<string> seen = Answer(() => page.GetType().GetMethod("CreateDatabase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null),
 				dlg => Type(dlg, "txtName", name));
-			// The stand-in's licence state is "free": the gate proposes the trial first.
-			Assert.Equal(new[] { "FormProposeTrial", "FormAddDatabase" }, seen);
+			Assert.Equal(new[] { "FormAddDatabase" }, seen);
 			Assert.True(DBStaticMbr.dbinterface.TryPassword(Path.Combine(storage, name, "WR.sdf"), ""));
 			Assert.Equal(Directory.GetFiles(Path.Combine(bin, "Icons")).Length, Directory.GetFiles(Path.Combine(storage, name, "Icons")).Length);
 			Assert.Contains(name, ((ListBox)Field(page, "listBoxStorage")).Items.Cast<object>().Select(o => o.ToString()));

@@ -83,6 +83,19 @@ namespace Tests
 			Assert.Equal(new[] { "www.mybank.example" }, db.GetTrustedSites().TrustedSites.Cast<DataSetTrustedSites.TrustedSitesRow>().Select(r => r.TrustedSite));
 		}
 
+		[Fact]
+		public void RemovedTrustedSiteIsNotListedWhenThePageIsOpenedAgain()
+		{
+			Assert.True(db.AddNewTrustedSite("bank.example"));
+			Assert.True(db.AddNewTrustedSite("shop.example"));
+			LinkSafeSites page = new LinkSafeSites();
+			page.CreateControl(); // runs Load, which selects the first site
+			Call(page, "btnSafeSitesDelete_Click");
+			page = new LinkSafeSites();
+			page.CreateControl();
+			Assert.Equal(new[] { "shop.example" }, Field<ListView>(page, "listViewTrustedSites").Items.Cast<ListViewItem>().Select(i => i.Text));
+		}
+
 		// A login with one site in tag 1 (General) of the template, as in DatabaseTests.
 		private void AddLogin(string szName, string szSite)
 		{

@@ -318,7 +318,7 @@ namespace EldaFen
             // 
             // sqlceSelectCommand6
             // 
-            this.sqlceSelectCommand6.CommandText = "SELECT TrustedSite FROM TrustedSites";
+            this.sqlceSelectCommand6.CommandText = "SELECT TrustedSite FROM TrustedSites WHERE IsDeleted=0";
             this.sqlceSelectCommand6.Connection = this.sqlceConnectionStorage;
             // 
             // sqlceDataAdapterSearchLogins

@@ -438,6 +438,12 @@ namespace BelveMex
     {
       if ( !WRTools.CheckDemoFeature(this) )
         return;
+      CreateDatabase();
+    }
+
+    // What New does once the licence gate lets it through.
+    private void CreateDatabase()
+    {
       using ( FormAddDatabase dlgAddDB = new FormAddDatabase() )
       {
         if ( dlgAddDB.ShowDialog() == DialogResult.OK )

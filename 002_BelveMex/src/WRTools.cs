@@ -98,7 +98,7 @@ namespace BelveMex
 			if (ShouldProposeProTrial())
 			{
 				// Propose Pro Trial, cancel - return false
-				// Allow access - StartTrialFromFree, return true
+				// Allow access - StartTrialFromFree, return true when the trial starts
 				FormProposeTrial frm = new FormProposeTrial();
 
 
@@ -108,8 +108,9 @@ namespace BelveMex
 					return false;
 				}
 				// The trial starts only after the user confirms, and the feature is allowed at
-				// once in the same call. The native return value is ignored.
-				StartTrialFromFree();
+				// once in the same call, only when the trial did start.
+				if (!StartTrialFromFree())
+					return false;
 				
 			}
 			else if (IsTrialEnded())
