@@ -143,6 +143,16 @@ namespace Tests
 			Assert.True(db.IsLoginInCategory(null, 1, nLoginID) && db.IsLoginInCategory(null, nHomeID, nLoginID));
 		}
 
+		// Mono's X11 drag and drop gives KeyState 0 on every event: with no Ctrl held it is a Move.
+		[Fact]
+		public void DragWithNoKeyStateAsUnderMonoIsAMove()
+		{
+			LinkCategories page = Show(new LinkCategories());
+			DragEventArgs e = new DragEventArgs(new DataObject(new ArrayList()), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+			Call(page, "listViewCategories_DragOver", Get<ListView>(page, "listViewCategories"), e);
+			Assert.Equal(DragDropEffects.Move, e.Effect);
+		}
+
 		// Drags the shown items onto the tag nTagID with these key/button bits, as Windows would.
 		private void Drop(LinkCategories page, int nKeyState, int nTagID)
 		{

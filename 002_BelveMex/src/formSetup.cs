@@ -106,7 +106,7 @@ namespace BelveMex
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
             this.labelUSB = new System.Windows.Forms.LinkLabel();
             this.toolStripSearch = new System.Windows.Forms.ToolStrip();
-            this.textBoxSearch = new System.Windows.Forms.ToolStripTextBox();
+            this.textBoxSearch = new BelveMex.ToolStripSearchBox();
             this.btnSearch = new System.Windows.Forms.ToolStripButton();
             this.tsMenu = new System.Windows.Forms.ToolStrip();
             this.tsdImport = new System.Windows.Forms.ToolStripDropDownButton();
@@ -199,7 +199,6 @@ namespace BelveMex
             this.textBoxSearch.Margin = new System.Windows.Forms.Padding(0, 0, 0, 4);
             this.textBoxSearch.Name = "textBoxSearch";
             this.textBoxSearch.RightToLeft = System.Windows.Forms.RightToLeft.No;
-            this.textBoxSearch.AutoSize = false; // Mono would size it to its (empty) text
             this.textBoxSearch.Size = new System.Drawing.Size(300, 28);
             this.textBoxSearch.Leave += new System.EventHandler(this.textBoxSearch_Leave);
             this.textBoxSearch.Enter += new System.EventHandler(this.textBoxSearch_Enter);
@@ -966,7 +965,9 @@ namespace BelveMex
                     ControlPanelMessage.ShowErrorDialog("Please sign in to Web Replay.");
                     return;
                 }
-                if (initItem > 0)
+                // A new safe note or profile hides the window in Load too; under Mono hiding a normal
+                // window there recreates it and EXIT no longer ends the message loop.
+                if (initItem > 0 || enPage == SETTINGS_TAB_PAGE.TAB_ADD_SAFENOTE || enPage == SETTINGS_TAB_PAGE.TAB_PROFILES_PAGE)
                     frmSetup.WindowState = FormWindowState.Minimized;
 
                 Application.Run(frmSetup);
@@ -1763,5 +1764,17 @@ namespace BelveMex
              DisplayPage(SETTINGS_TAB_PAGE.TAB_GENERAL_SETTINGS_PAGE);
         }
 
+    }
+
+    /// <summary>
+    /// The search box keeps its designed size, as on Windows: Mono's ToolStrip would lay it out at
+    /// the width of its text, which is empty then.
+    /// </summary>
+    public class ToolStripSearchBox : System.Windows.Forms.ToolStripTextBox
+    {
+        public override Size GetPreferredSize(Size constrainingSize)
+        {
+            return Size;
+        }
     }
 }

@@ -866,13 +866,16 @@ namespace BelveMex {
 
         // Start the DragDrop
         DragDropEffects dropEffect = DoDragDrop(myList, DragDropEffects.All);
-        // If the DragDrop returned effect is Move, we remove items.
+        // If the DragDrop returned effect is Move, we remove items, once the mouse event is over:
+        // Mono's ListView still reads the dragged row after this handler returns.
         if (dropEffect == DragDropEffects.Move) {
-          for (int nItem = listViewObjects.Items.Count - 1; nItem >= 0; nItem--) {
-            if (listViewObjects.Items[nItem].Selected) {
-              listViewObjects.Items.RemoveAt(nItem);
+          BeginInvoke((MethodInvoker)delegate {
+            for (int nItem = listViewObjects.Items.Count - 1; nItem >= 0; nItem--) {
+              if (listViewObjects.Items[nItem].Selected) {
+                listViewObjects.Items.RemoveAt(nItem);
+              }
             }
-          }
+          });
         }
 
         //Disable dragging
@@ -905,8 +908,13 @@ namespace BelveMex {
       }
 
       // KeyState must match exactly. Left button alone gives Move and left button plus Ctrl gives
-      // Copy. Any other combination, such as with Shift, refuses the drop.
-      switch (e.KeyState) {
+      // Copy. Any other combination, such as with Shift, refuses the drop. Mono's X11 drag and drop
+      // gives KeyState 0: the drag was started with the left button, and Ctrl is read here then.
+      int nKeyState = e.KeyState;
+      if (nKeyState == 0) {
+        nKeyState = (int)KEYSTATE.LEFT_MOUSE | ((Control.ModifierKeys & Keys.Control) != 0 ? (int)KEYSTATE.CTRL : 0);
+      }
+      switch (nKeyState) {
         case (int)KEYSTATE.LEFT_MOUSE:
           e.Effect = DragDropEffects.Move;
           break;
