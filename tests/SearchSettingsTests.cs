@@ -97,8 +97,9 @@ namespace Tests
 		}
 
 		// A login with one site in tag 1 (General) of the template, as in DatabaseTests.
-		private void AddLogin(string szName, string szSite)
+		internal static void AddLogin(string szName, string szSite)
 		{
+			DBInterface db = DBStaticMbr.dbinterface;
 			DBStaticMbr.transaction = db.ConnectionStorage.BeginTransaction();
 			Assert.True(db.ExecuteNonQueryCommand(DBStaticMbr.transaction, String.Format("INSERT INTO Logins(IconID, LoginName, DateCreated) values(1, '{0}', GetDate())", szName)));
 			int nLoginID = db.GetLastID(DBStaticMbr.transaction);

@@ -46,21 +46,17 @@ namespace Tests
 		[Fact]
 		public void WordTypedInTheSearchBoxShowsTheSearchPageWithItsResults()
 		{
-			string szName = "Bank " + Guid.NewGuid().ToString("N").Substring(0, 8);
-			int nLoginID = db.InsertDataToLogins(null, szName, "ann", null, "pw", null, null, 0);
-			Assert.True(db.AddLoginToCategory(null, nLoginID, 1));
-			Assert.True(db.ExecuteNonQueryCommand(null, String.Format("INSERT INTO LoginSites(LoginID, LoginType, Site) VALUES({0}, 1, 'bank.example.com')", nLoginID)));
+			string szWord = Guid.NewGuid().ToString("N").Substring(0, 8);
+			SearchSettingsTests.AddLogin("Bank " + szWord, "bank.example.com");
 			using (formSetup frm = Start(SETTINGS_TAB_PAGE.TAB_NO_PAGE, 0))
 			{
-				ToolStripTextBox box = (ToolStripTextBox)typeof(formSetup).GetField("textBoxSearch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
+				ToolStripTextBox box = SearchSettingsTests.Field<ToolStripTextBox>(frm, "textBoxSearch");
 				Assert.Equal(300, box.Control.Width);
-				box.Text = szName.Substring(5);
-				MethodInfo keyPress = typeof(formSetup).GetMethod("textBoxSearch_KeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
-				foreach (char c in new[] { box.Text[7], '\r' })
-					keyPress.Invoke(frm, new object[] { box, new KeyPressEventArgs(c) });
+				box.Text = szWord;
+				foreach (char c in new[] { szWord[7], '\r' })
+					SearchSettingsTests.Call(frm, "textBoxSearch_KeyPress", box, new KeyPressEventArgs(c));
 				LinkSearch page = Assert.IsType<LinkSearch>(HostTests.Page(frm));
-				ListView list = (ListView)typeof(LinkSearch).GetField("listViewSearch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-				Assert.Equal(new[] { szName }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { "Bank " + szWord }, SearchSettingsTests.Field<ListView>(page, "listViewSearch").Items.Cast<ListViewItem>().Select(i => i.Text));
 			}
 		}
 
