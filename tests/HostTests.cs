@@ -62,6 +62,20 @@ namespace Tests
 			}
 		}
 
+		// Help › Tutorials hands its address to the browser (under Mono through xdg-open, which calls
+		// the browser stand-in stubs/host/browser); the address shows in the host's log.
+		[Fact]
+		public void TutorialsOpensItsAddressInTheBrowser()
+		{
+			string log = Path.Combine(Host, "log");
+			using (formSetup frm = new formSetup(SETTINGS_TAB_PAGE.TAB_NO_PAGE, 0))
+				SearchSettingsTests.Call(frm, "takeATourToolStripMenuItem_Click");
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!(File.Exists(log) && File.ReadAllLines(log).Contains("browser http://www.vendor.example/tutorials/webreplay")) && watch.ElapsedMilliseconds < 10000)
+				Thread.Sleep(100);
+			Assert.Contains("browser http://www.vendor.example/tutorials/webreplay", File.ReadAllLines(log));
+		}
+
 		// The page formSetup shows in its panel.
 		internal static CustomUserControl Page(formSetup frm)
 		{

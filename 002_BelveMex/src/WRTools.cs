@@ -480,6 +480,11 @@ namespace BelveMex
 			Process p = new Process();
 			p.StartInfo.FileName = Link;
 			p.StartInfo.UseShellExecute = true;
+			if( Type.GetType( "Mono.Runtime" ) != null )	// Mono's shell execute can't open a web address: xdg-open does
+			{
+				p.StartInfo.FileName = "xdg-open";
+				p.StartInfo.Arguments = Link;
+			}
 			p.Start();
 		}
 
