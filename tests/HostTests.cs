@@ -52,12 +52,7 @@ namespace Tests
 				frm.Show();
 				Assert.IsType<LinkHOME>(Page(frm));
 				Send("DISPLAY_PAGE", (int)SETTINGS_TAB_PAGE.TAB_CATEG_PAGE);
-				Stopwatch watch = Stopwatch.StartNew();
-				while (!(Page(frm) is LinkCategories) && watch.ElapsedMilliseconds < 10000)
-				{
-					Application.DoEvents();
-					Thread.Sleep(20);
-				}
+				WaitUntil(() => Page(frm) is LinkCategories);
 				Assert.IsType<LinkCategories>(Page(frm));
 			}
 		}
@@ -67,13 +62,22 @@ namespace Tests
 		[Fact]
 		public void TutorialsOpensItsAddressInTheBrowser()
 		{
-			string log = Path.Combine(Host, "log");
+			string log = Path.Combine(Host, "log"), line = "browser http://www.vendor.example/tutorials/webreplay";
 			using (formSetup frm = new formSetup(SETTINGS_TAB_PAGE.TAB_NO_PAGE, 0))
 				SearchSettingsTests.Call(frm, "takeATourToolStripMenuItem_Click");
+			WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Contains(line));
+			Assert.Contains(line, File.ReadAllLines(log));
+		}
+
+		// Waits up to 10 s, handling the window messages, for what another process or a posted message does.
+		private static void WaitUntil(Func<bool> done)
+		{
 			Stopwatch watch = Stopwatch.StartNew();
-			while (!(File.Exists(log) && File.ReadAllLines(log).Contains("browser http://www.vendor.example/tutorials/webreplay")) && watch.ElapsedMilliseconds < 10000)
-				Thread.Sleep(100);
-			Assert.Contains("browser http://www.vendor.example/tutorials/webreplay", File.ReadAllLines(log));
+			while (!done() && watch.ElapsedMilliseconds < 10000)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
 		}
 
 		// The page formSetup shows in its panel.
