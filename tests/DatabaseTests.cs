@@ -28,8 +28,10 @@ namespace Tests
 			bool bInvalidPwd;
 			Assert.False(db.TryPassword(path, ""));
 			Assert.False(db.OpenDatabase(path, "wrong", out bInvalidPwd));
+			Assert.True(bInvalidPwd);
 			Assert.True(db.TryPassword(path, "secret"));
 			Assert.True(db.OpenDatabase(path, "secret", out bInvalidPwd));
+			Assert.False(bInvalidPwd);
 		}
 
 		// A tag typed in another case still links; the search looks in the note; deleting only hides.
@@ -45,6 +47,7 @@ namespace Tests
 			Assert.False(tag.IsIconNameNull());
 			Assert.Equal(1, db.SearchLoginTable("SHOPPING", 0).Objects.Count);
 			Assert.Equal(0, db.SearchLoginTable("banana", 0).Objects.Count);
+			Assert.Equal(-1, db.GetFirstDefaultTask(nLoginID));	// it has no default task
 			Assert.True(db.DeleteLogin(nLoginID));
 			Assert.Equal(0, db.GetLogins().Logins.Count);
 			Assert.Equal(0, db.SearchLoginTable("shopping", 0).Objects.Count);

@@ -612,8 +612,8 @@ namespace EldaFen
         
 		/// <summary>
 		/// Returns false when the file is missing or opening fails. bInvalidPwd is set only when
-		/// SQL Server Compact reports that specific native error. Any other failure leaves it
-		/// false.
+		/// SQL Server Compact reports its wrong-password native error, 25028. Any other failure
+		/// leaves it false.
 		/// </summary>
 		public bool OpenDatabase(string szDatabasePath, string szDatabasePassword, out bool bInvalidPwd)
 		{
@@ -631,7 +631,7 @@ namespace EldaFen
 			}
 			catch (SqlCeException e)
 			{
-				if (unchecked((int)0x80040E4D) == e.NativeError)
+				if (25028 == e.NativeError)
 					bInvalidPwd = true;
 				return false;
 			}
@@ -1242,7 +1242,7 @@ namespace EldaFen
         /// </summary>
         public bool AddCategory(SqlCeTransaction trans, string szNewCategoryName, int nIconID)
         {
-            int UIIndex = GetMaxUIIndex(DBStaticMbr.CATEGORY_INDEX, DBStaticMbr.CATEGORY_TABLE);
+            int UIIndex = GetMaxUIIndex(DBStaticMbr.CATEGORY_INDEX, DBStaticMbr.CATEGORY_TABLE) + 1;
             return AddCategory(trans, szNewCategoryName, nIconID, UIIndex);
         }
 		public bool AddCategory(SqlCeTransaction trans, string szNewCategoryName, int nIconID, int UIIndex)
@@ -1853,7 +1853,6 @@ namespace EldaFen
 			}
 			catch (SqlCeException)
 			{
-				DBStaticMbr.transaction.Rollback();
 				return false;
 			}
 			finally
@@ -2367,7 +2366,8 @@ namespace EldaFen
 		{
 			DataSetCategoriesTask dsCategoriesTask = new DataSetCategoriesTask();
 			string szSelectCmd = oleDbDataAdapterCategoriesTask.SelectCommand.CommandText;
-			string szSelCommand = String.Format("{0} WHERE {1}.{2}={3}", szSelectCmd, DBStaticMbr.CATEGORYTASK_TABLE, DBStaticMbr.CATEGORYTASK_TASKID, nTaskID);
+			// The task query joins the note links instead of the task links.
+			string szSelCommand = String.Format("{0} WHERE {1}.{2}={3}", szSelectCmd.Replace(DBStaticMbr.CATEGORYTASK_TABLE, DBStaticMbr.CATEGORYSAFENOTE_TABLE), DBStaticMbr.CATEGORYSAFENOTE_TABLE, DBStaticMbr.CATEGORYSAFENOTE_NOTEID, nTaskID);
 
 			oleDbDataAdapterCategoriesTask.SelectCommand.CommandText = szSelCommand;
 			try
@@ -3617,7 +3617,7 @@ namespace EldaFen
 			sqlceCommand.CommandText = szSql;
 			try
 			{
-				return (int)sqlceCommand.ExecuteScalar();
+				return Convert.ToInt32(sqlceCommand.ExecuteScalar() ?? -1);
 			}
 			catch (SqlCeException)
 			{
