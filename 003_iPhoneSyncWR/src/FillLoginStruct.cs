@@ -51,11 +51,11 @@ namespace iPhoneSyncWR
 
             foreach (string site in fillLoginStruct.Keys)
             {
-                sb.Append("'" + site + "':{");
+                sb.Append("'" + site.Replace("\\", "\\\\").Replace("'", "\\'") + "':{");
 
                 foreach (string login in fillLoginStruct[site].Keys)
                 {
-                    sb.Append("'" + login + "':{");
+                    sb.Append("'" + login.Replace("\\", "\\\\").Replace("'", "\\'") + "':{");
 
                     foreach (string fieldDesc in fillLoginStruct[site][login].Keys)
                     {
@@ -71,7 +71,8 @@ namespace iPhoneSyncWR
             }
 
 
-            sb.Remove(sb.Length - 1, 1);
+            if (fillLoginStruct.Count > 0)
+                sb.Remove(sb.Length - 1, 1);
             sb.Append("}");
 
             return sb.ToString();
