@@ -426,12 +426,11 @@ namespace WRSync
             string newConnStr = String.Format("Data Source=; Password=\"{0}\"", newPwd);
 
             // Open the database
-            SqlCeEngine engine = new SqlCeEngine(connStr);
-
-            //Compact the database change the password in the process
-            engine.Compact(newConnStr);
-
-            engine.Dispose();                       
+            using (SqlCeEngine engine = new SqlCeEngine(connStr))
+            {
+                //Compact the database change the password in the process
+                engine.Compact(newConnStr);
+            }
         }
     }
 }
