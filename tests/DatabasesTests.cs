@@ -22,6 +22,7 @@ namespace Tests
 		private static readonly string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		private static readonly string storage = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Obvelin", "WebReplay");
 		private readonly object oldPath = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", null, false);
+		private readonly object oldLocalPath = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false);
 		private readonly string oldToken = Token();
 		private readonly string folder;
 		private readonly Form host = new Form();
@@ -38,6 +39,7 @@ namespace Tests
 		{
 			host.Dispose();
 			WRTools.SetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", oldPath);
+			WRTools.SetRegistryValue(WRTools.Obvelin, "StorageLocalPath", oldLocalPath);
 			WRWindowsAPI.SetToken(oldToken);
 			formSetup.OpenDatabase();	// DBStatus as it was
 			DBStaticMbr.dbinterface.CloseDatabase();
@@ -171,6 +173,33 @@ namespace Tests
 			Assert.Equal("s3cret", Token());
 			Assert.Equal(Path.Combine(other, "WR.sdf"), DBStatus.DatabasePath);
 			Assert.NotNull(DBStaticMbr.dbinterface.GetLogins());
+		}
+
+		// Opening a database on USB (here a folder standing for the drive) closes the edit dialogs
+		// open on the one before.
+		[Fact]
+		public void OpeningAUsbDatabaseClosesTheEditDialogs()
+		{
+			string usb = NewDb();
+			LinkStorage page = Show(new LinkStorage());
+			ListBox list = (ListBox)Field(page, "listBoxUSBStorage");
+			list.Items.Add(Activator.CreateInstance(typeof(LinkStorage).GetNestedType("DBInfo", BindingFlags.NonPublic), usb));
+			list.SelectedIndex = 0;
+			typeof(LinkStorage).Assembly.GetType("BelveMex.EditDlgMgr").GetMethod("ShowEditDialog", new[] { typeof(EDIT_DLG_TYPE), typeof(int) })
+				.Invoke(null, new object[] { EDIT_DLG_TYPE.DLG_TAG, 1 });	// EditDlgMgr is internal
+			Click(page, "btnUSBOpen_Click");
+			Assert.Empty(Application.OpenForms.OfType<FormTagProperties>());
+			Assert.Equal(Path.Combine(usb, "WR.sdf"), DBStatus.DatabasePath);
+		}
+
+		// The USB page loads where no local storage path was ever stored: the database in use
+		// counts as the one on USB.
+		[Fact]
+		public void UsbPageLoadsWithoutALocalStoragePath()
+		{
+			WRTools.DeleteRegistryValue(WRTools.Obvelin, "StorageLocalPath");
+			LinkUsbDetected page = Show(new LinkUsbDetected(new System.Collections.ArrayList()));
+			Assert.Equal("Use database on your local drive.", ((Control)Field(page, "linkSwitch")).Text);
 		}
 
 		[Fact]

@@ -44,10 +44,36 @@ namespace Tests
 			Assert.Contains("Inbox", asked.Single());
 			OpenPage();
 			Assert.Equal(new[] { "Mail", "joe", "Inbox", "mail.example.org" }, Texts(Items("Mail").Single()));
-			// The expiration date and password columns (no master password: not asked for).
+			// The expiration date and password columns (no master password: not asked for); a sort
+			// by tags stays on the tags.
+			ListView list = Get<ListView>(page, "listViewLogins");
+			page.GetType().GetMethod("listViewLogins_ColumnClick", Any).Invoke(page, new object[] { list, new ColumnClickEventArgs(2) });
 			Get<CheckBox>(page, "chkExpDate").Checked = true;
 			Assert.Empty(Answering(() => Get<CheckBox>(page, "chkShowPass").Checked = true, null));
 			Assert.Equal(new[] { "Mail", "", "joe", "s3cret" }, Texts(Items("Mail").Single()).Take(4));
+			Assert.Equal("Tags", list.Columns[Get<ListViewColumnSorter>(page, "m_lvwColumnSorter").SortColumn].Text);
+			Get<CheckBox>(page, "chkShowPass").Checked = false;
+			Assert.Equal("Tags", list.Columns[Get<ListViewColumnSorter>(page, "m_lvwColumnSorter").SortColumn].Text);
+		}
+
+		// New tags undone by a failed Save are offered, and made, again on the next one (J19).
+		[Fact]
+		public void NewTagsOfAFailedSaveAreOfferedAgain()
+		{
+			Assert.True(DBStaticMbr.dbinterface.ExecuteNonQueryCommand(null, "CREATE TRIGGER refuse BEFORE INSERT ON Categories WHEN NEW.CategoryName = 'Bills' BEGIN SELECT RAISE(ABORT, 'refused'); END"));
+			List<string> asked = Answering(() => Click(page, "btnAdd"), dlg =>
+			{
+				Get<TextBox>(dlg, "txtName").Text = "Mail";
+				Get<TextBox>(dlg, "txtSite").Text = "mail.example.org";
+				Get<TextBox>(dlg, "txtPass").Text = "s3cret";
+				Get<TextBox>(dlg, "txtCateg").Text = "Inbox, Bills";
+				Click(dlg, "Applay");
+				Assert.True(DBStaticMbr.dbinterface.ExecuteNonQueryCommand(null, "DROP TRIGGER refuse"));
+				Click(dlg, "Applay");
+			});
+			Assert.Equal("Error adding tag.", asked[1]);
+			Assert.Contains("Inbox", asked[2]);
+			Assert.Equal("Inbox, Bills", Texts(Items("Mail").Single()).ElementAt(2));
 		}
 
 		// Edit (J20): a new password through Change, then Save; the old one is in the history (J21).

@@ -73,6 +73,22 @@ namespace Tests
 			Assert.Equal(HostLine(E_UI_2_WR_COMMUNICATION.E_UI_2_WR_STATE_CHANGED, 0), LastHostLine());
 		}
 
+		// A bookmark saved with other tags only keeps the note that is stored, even one changed
+		// since its dialog was filled.
+		[Fact]
+		public void BookmarkSavedWithOtherTagsKeepsItsStoredNote()
+		{
+			int nBookmarkID = AddTask("News", 0, (int)TASK_FLAG_BITS.BOOKMARK);
+			FormBookmarkProperties form = new FormBookmarkProperties(nBookmarkID);
+			Assert.True(form.InitDialogFromBookmarkID());
+			Call(form, "FormBookmarkProperties_Load", null, EventArgs.Empty);
+			Assert.True(db.ExecuteNonQueryCommand(null, String.Format("UPDATE Tasks SET Note = 'read later' WHERE TaskID = {0}", nBookmarkID)));
+			Get<TextBox>(form, "txtCateg").Text = "Home";
+			Call(form, "Applay_Click", null, EventArgs.Empty);
+			Assert.Equal("Home", db.GetTasks(nBookmarkID).Tasks[0].CategoryName);
+			Assert.Equal("read later", db.GetTaskNote(nBookmarkID));
+		}
+
 		// Delete (what the page's Delete does once confirmed) hides the macro from the page.
 		[Fact]
 		public void DeletedMacroIsNoLongerListed()

@@ -50,6 +50,7 @@ namespace Tests
 			tags.SetItemChecked(tags.Items.IndexOf(Find(tags.Items, nHomeID)), true);
 			Answer(() => Call(dlg, "Applay_Click", null, EventArgs.Empty), null);
 			Assert.True(nNoteID > 0);
+			Assert.Equal("Home", db.GetCategoriesForSafeNoteID(nNoteID).Categories[0].CategoryName);
 
 			// Edit reads the note back and saves the new text, keeping the tag.
 			FormSafeNoteProperties edit = new FormSafeNoteProperties(nNoteID);
@@ -128,12 +129,7 @@ namespace Tests
 		[Fact]
 		public void CtrlDragCopiesALoginAndPlainDragMovesIt()
 		{
-			DBStaticMbr.transaction = db.ConnectionStorage.BeginTransaction();
-			Assert.True(db.ExecuteNonQueryCommand(DBStaticMbr.transaction, String.Format("INSERT INTO Logins(IconID, LoginName, DateCreated) values({0}, 'Mail', GetDate())", nIconID)));
-			int nLoginID = db.GetLastID(DBStaticMbr.transaction);
-			Assert.True(db.AddLoginToCategory(DBStaticMbr.transaction, nLoginID, nWorkID));
-			DBStaticMbr.transaction.Commit();
-
+			int nLoginID = AddLogin(nWorkID);
 			LinkCategories page = Show(new LinkCategories());
 			Select(page, nWorkID);
 			Drop(page, 1 | 8, nHomeID);
@@ -141,6 +137,56 @@ namespace Tests
 			Drop(page, 1, 1);
 			Assert.False(db.IsLoginInCategory(null, nWorkID, nLoginID));
 			Assert.True(db.IsLoginInCategory(null, 1, nLoginID) && db.IsLoginInCategory(null, nHomeID, nLoginID));
+		}
+
+		// What is dragged from elsewhere (a file) is refused and doesn't stop a picked tag from
+		// showing its items. A drop the database refuses is undone, and so is nothing when no tag
+		// is picked any more; neither ends the page.
+		[Fact]
+		public void DropsThatCantBeDoneLeaveTheTagsAsTheyWere()
+		{
+			int nLoginID = AddLogin(nWorkID);
+			LinkCategories page = Show(new LinkCategories());
+			ListView tags = Get<ListView>(page, "listViewCategories");
+			DragEventArgs file = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "notes.txt" }), 1, 0, 0, DragDropEffects.All, DragDropEffects.None);
+			Call(page, "listViewCategories_DragOver", tags, file);
+			Assert.Equal(DragDropEffects.None, file.Effect);
+			Select(page, nWorkID);
+			Assert.Single(Get<ListView>(page, "listViewObjects").Items);
+
+			Assert.True(db.ExecuteNonQueryCommand(null, "CREATE TRIGGER refuse BEFORE INSERT ON CategoryLogin BEGIN SELECT RAISE(ABORT, 'refused'); END"));
+			Drop(page, 1, nHomeID);
+			Assert.True(db.IsLoginInCategory(null, nWorkID, nLoginID));
+
+			page.GetType().GetField("m_fDragState", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, false);	// as the page's own drag ends
+			tags.SelectedItems.Clear();
+			Drop(page, 1, nHomeID);
+			Assert.True(db.IsLoginInCategory(null, nWorkID, nLoginID));
+		}
+
+		// After the tags are sorted again, a filter box still reloads the picked tag's items.
+		[Fact]
+		public void SortedTagsKeepThePickedOne()
+		{
+			AddLogin(nWorkID);
+			LinkCategories page = Show(new LinkCategories());
+			Select(page, nWorkID);
+			Call(page, "listViewCategories_ColumnClick", null, new ColumnClickEventArgs(0));
+			CheckBox logins = Get<CheckBox>(page, "chkLogins");
+			logins.Checked = false;
+			logins.Checked = true;
+			Assert.Equal("Mail", Get<ListView>(page, "listViewObjects").Items[0].Text);
+		}
+
+		// A login named Mail with the tag nTagID; returns its id.
+		private int AddLogin(int nTagID)
+		{
+			DBStaticMbr.transaction = db.ConnectionStorage.BeginTransaction();
+			Assert.True(db.ExecuteNonQueryCommand(DBStaticMbr.transaction, String.Format("INSERT INTO Logins(IconID, LoginName, DateCreated) values({0}, 'Mail', GetDate())", nIconID)));
+			int nLoginID = db.GetLastID(DBStaticMbr.transaction);
+			Assert.True(db.AddLoginToCategory(DBStaticMbr.transaction, nLoginID, nTagID));
+			DBStaticMbr.transaction.Commit();
+			return nLoginID;
 		}
 
 		// Mono's X11 drag and drop gives KeyState 0 on every event: with no Ctrl held it is a Move.

@@ -107,6 +107,7 @@ namespace BelveMex
                     p.WaitForExit();
 
                     retVal = p.ExitCode;
+                    p.Dispose();
 
 
                     // try to create time stamp, for a sync that went through

@@ -790,9 +790,11 @@ namespace BelveMex
                         if( !fRes )
                         {
                             ControlPanelMessage.ShowErrorDialog( "Error adding tag." );
-                            // Tags inserted earlier in this loop are undone as well. The names
-                            // already appended to m_arrAllCateg stay in the list.
+                            // Tags inserted earlier in this loop are undone as well, so their
+                            // names leave m_arrAllCateg again and a retry offers them anew.
                             DBStaticMbr.transaction.Rollback();
+                            foreach( string szAddedName in arrCategAdded )
+                                m_arrAllCateg.Remove( szAddedName );
                             return;
                         }
                         else

@@ -380,6 +380,7 @@ namespace BelveMex
             m_fCategChanged = false;
             m_fIconChanged = false;
             m_fTaskChanged = false;
+            m_fNoteChanged = false;
             InitMenu();
 
             contextMenuShortcuts.MenuItems.Add(new DataMenuItem((int)ShortcutTools.E_SHORTCUT_LOCATION.E_LOCATION_FAVORITES, "Favorites", new EventHandler(ShortcutMenuItem_OnClick)));
@@ -660,6 +661,11 @@ namespace BelveMex
           ControlPanelMessage.ShowErrorDialog(e.Message);
           return false;
         }
+        catch (UnauthorizedAccessException e)
+        {
+          ControlPanelMessage.ShowErrorDialog(e.Message);
+          return false;
+        }
       }
       else
       {
@@ -839,10 +845,10 @@ namespace BelveMex
           goto EXCEPTIONAL_EXIT;
         }
 
-        // Pieces are trimmed only when passed on, so " news" links to "news".
+        // Pieces are trimmed, so " news" links to "news" and a blank piece is skipped.
         foreach (string name in arrNames)
         {
-          if (name.Length == 0)
+          if (name.Trim().Length == 0)
           {
             continue;
           }

@@ -742,9 +742,8 @@ namespace BelveMex
 				// 5. Add login to category
 				foreach(string szCat in szSplitCateg)
 				{
-					// The length check runs on the untrimmed piece, while the name is trimmed only
-					// when it is passed on.
-					if(szCat.Length == 0)
+					// Blank pieces, such as " ", are skipped; the name is trimmed when passed on.
+					if(szCat.Trim().Length == 0)
 						continue;
 
 					fSuccess = DBStaticMbr.dbinterface.AddLoginToCategory(DBStaticMbr.transaction, m_nLoginID, szCat.Trim());
@@ -1314,6 +1313,11 @@ namespace BelveMex
 					File.Copy(m_szIconPath, szPath, false);
 				}
 				catch(IOException e)
+				{
+					ControlPanelMessage.ShowErrorDialog( e.Message );
+					return false;
+				}
+				catch(UnauthorizedAccessException e)
 				{
 					ControlPanelMessage.ShowErrorDialog( e.Message );
 					return false;

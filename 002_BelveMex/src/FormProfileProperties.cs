@@ -103,6 +103,8 @@ namespace BelveMex
 				{
 					components.Dispose();
 				}
+				if (listViewSections.SmallImageList != null)
+					listViewSections.SmallImageList.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -531,6 +533,8 @@ namespace BelveMex
 					fRes = DBStaticMbr.dbinterface.RenameSectionInst(DBStaticMbr.transaction, ((SectionInstInfo)item.Tag).SectionInstID, item.Text);
 					if (!fRes)
 						goto failure;
+					// A rename changes the profile too, for the touch and the agent update below.
+					fTokenChanged = true;
 				}
 				// The control is built the first time a section is selected, so sections never
 				// opened have no edited tokens to write.

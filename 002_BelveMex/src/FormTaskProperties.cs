@@ -695,6 +695,11 @@ namespace BelveMex
                         ControlPanelMessage.ShowErrorDialog(ioe.Message);
                         return false;
                     }
+                    catch (UnauthorizedAccessException uae)
+                    {
+                        ControlPanelMessage.ShowErrorDialog(uae.Message);
+                        return false;
+                    }
                 }
                 else
                 {
@@ -898,9 +903,8 @@ namespace BelveMex
 
                 foreach( string szFoo in arrCateg )
 				{
-					// This checks the untrimmed length, so " " is passed on as a name after
-					// trimming.
-					if( szFoo.Length == 0 )
+					// Blank entries, such as " ", are skipped here too.
+					if( szFoo.Trim().Length == 0 )
 						continue;
 
 					bool fAddTask = DBStaticMbr.dbinterface.AddTaskToCategory(DBStaticMbr.transaction, m_nTaskID, szFoo.Trim());

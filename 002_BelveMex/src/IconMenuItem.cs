@@ -38,6 +38,8 @@ namespace BelveMex
 
 		public void Dispose()
 		{
+			if (m_Icon != null)
+				m_Icon.Dispose();
 			base.Dispose();
 		}
 
@@ -59,9 +61,9 @@ namespace BelveMex
 				strFormat.SetTabStops( 60.0f, new float[]{ 0 } );
 				base.OnMeasureItem( e );
 				// Fixed 20-pixel height fits the 16x16 icon plus a 2-pixel margin on each side.
-				// The 20 added to the width reserves the icon band.
+				// The 25 added to the width reserves the icon band and the gap before the text.
 				e.ItemHeight = 20;
-				e.ItemWidth = (int) e.Graphics.MeasureString( this.GetRealText(), m_Font, 10000, strFormat ).Width + 20;
+				e.ItemWidth = (int) e.Graphics.MeasureString( this.GetRealText(), m_Font, 10000, strFormat ).Width + 25;
 			}
 		}
 		
@@ -102,10 +104,9 @@ namespace BelveMex
 				e.Graphics.DrawIcon( m_Icon, new Rectangle( IconBackground.X + 2, IconBackground.Y + 2, 16, 16 ) );
 
 
-			// Only the selected-state brush is disposed here; opBrush is reused for the text brush
-			// just below.
-			if (bSelected)
-				opBrush.Dispose();
+			// The background brush is disposed here; opBrush is reused for the text brush just
+			// below.
+			opBrush.Dispose();
 
 			opBrush = null;
 

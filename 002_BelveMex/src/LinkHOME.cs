@@ -855,6 +855,8 @@ namespace BelveMex
                 labelExpText.Text = String.Format("{0} logins have expired.", iExp1);
 
             // The one-week text is appended to whatever the expired text left in the label.
+            if (iExp1 > 0 && iExp2 > 0)
+                labelExpText.Text += " ";
             if (iExp2 == 1)
                 labelExpText.Text += String.Format("1 login expires in less than one week.");
             else if( iExp2 > 0 )
@@ -863,7 +865,7 @@ namespace BelveMex
             if( iExp1 > 0 )
                 m_panelList.AddPanel(customPanelExpLogin, Priority.HEIGHT_PRIORITY);
             else
-                m_panelList.AddPanel(customPanelExpLogin, Priority.HEIGHT_PRIORITY);
+                m_panelList.AddPanel(customPanelExpLogin, Priority.MEDIUM_PRIORITY);
         }
 
         private void AddPanel_DistinctPass()

@@ -492,7 +492,10 @@ namespace BelveMex
 			using (DataSetLogins dsetLogins = DBStaticMbr.dbinterface.GetLogins(((LoginInfo)listViewLogins.Items[i].Tag).LoginID))
 			{
 				if (dsetLogins == null || dsetLogins.Logins.Rows.Count == 0)
+				{
+					listViewLogins.ListViewItemSorter = m_lvwColumnSorter;
 					return;
+				}
 
 				DataSetLogins.LoginsRow row = (DataSetLogins.LoginsRow)dsetLogins.Logins.Rows[0];
 				ListViewItem item = new ListViewItem(!row.IsLoginNameNull() ? row.LoginName : String.Empty);
@@ -500,7 +503,7 @@ namespace BelveMex
 				// user names, password and strength if shown, then tags and site.
 				if (chkExpDate.Checked)
 				{
-					string date = !row.IsExpirationDateNull() ? row.ExpirationDate.ToString() : String.Empty;
+					string date = !row.IsExpirationDateNull() ? String.Format("{0:D4}/{1:D2}/{2:D2}", row.ExpirationDate.Year, row.ExpirationDate.Month, row.ExpirationDate.Day) : String.Empty;
 					item.SubItems.Add(date);
 				}
 				string username = String.Empty;
@@ -764,7 +767,7 @@ namespace BelveMex
 				// The sort column index is shifted with the inserted or removed columns so sorting
 				// stays on the same data.
 				if (m_lvwColumnSorter.SortColumn >= nPos)
-					m_lvwColumnSorter.SortColumn += 1;
+					m_lvwColumnSorter.SortColumn += 2;
 				// Both are inserted at nPos, strength first, so Password ends up at nPos and
 				// strength at nPos + 1.
 				listViewLogins.Columns.Insert(nPos, "Password strength", 100, HorizontalAlignment.Left);
@@ -795,7 +798,7 @@ namespace BelveMex
 			else
 			{
 				if (m_lvwColumnSorter.SortColumn >= nPos)
-					m_lvwColumnSorter.SortColumn -= 1;
+					m_lvwColumnSorter.SortColumn -= 2;
 				listViewLogins.Columns.RemoveAt(nPos);	// remove password strength
 				if (nPos > 1)
 					listViewLogins.Columns.RemoveAt(nPos); // remove password

@@ -73,9 +73,10 @@ namespace BelveMex
 		/// <param name="disposing">Determines whether the managed resources should be disposed.</param>
 		protected override void Dispose( bool disposing )
 		{
-			// The callback is cleared before disposal so the dialog manager does not call into a
+			// The callbacks are cleared before disposal so the dialog manager does not call into a
 			// disposed control.
 			EditDlgMgr.ChangeEditDlgTypeCallbacks(EDIT_DLG_TYPE.DLG_SAFENOTES,null);
+			EditDlgMgr.ChangeEditDlgTypeCallbacks(EDIT_DLG_TYPE.DLG_ADD_SAFENOTES,null);
 			if( disposing )
 			{
 				if(components != null)
@@ -386,10 +387,12 @@ namespace BelveMex
 
 			using (DataSetSafeNotes ds = DBStaticMbr.dbinterface.GetSafeNotesNames(((SafeNote)(listViewNotes.Items[i].Tag)).SafeNoteID))
 			{
-				// With no rows returned the item keeps its old text and the sorter stays detached
-				// until the next change.
+				// With no rows returned the item keeps its old text and the sorter is put back.
 				if (ds == null || ds.SafeNotes.Rows.Count == 0)
+				{
+					listViewNotes.ListViewItemSorter = m_lvwColumnSorter;
 					return;
+				}
 
 				DataSetSafeNotes.SafeNotesRow row = (DataSetSafeNotes.SafeNotesRow) ds.SafeNotes.Rows[0];
 				ListViewItem lvItem = new ListViewItem(!row.IsSafeNameNull() ? row.SafeName : string.Empty);
@@ -605,6 +608,7 @@ namespace BelveMex
 				print.AddSafeNoteData(itm.Text,DBStaticMbr.dbinterface.GetNoteText(((SafeNote)(itm.Tag)).SafeNoteID));
 			}
 			print.ShowDialog();
+			print.Dispose();
 		}
 
 		private void textBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

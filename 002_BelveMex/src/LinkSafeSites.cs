@@ -197,8 +197,9 @@ public class LinkSafeSites : BelveMex.CustomUserControl
         }
         
         // The item still holds the old text at this point, because the ListView applies the new
-        // label only after this handler returns; the old text identifies the row to rename.
-        EldaFen.DBStaticMbr.dbinterface.SetNewTrustedSite(listViewTrustedSites.Items[e.Item].Text, e.Label);
+        // label only after this handler returns; the old text identifies the row to rename. A
+        // rename the database refuses is cancelled, so the list keeps the stored name.
+        e.CancelEdit = !EldaFen.DBStaticMbr.dbinterface.SetNewTrustedSite(listViewTrustedSites.Items[e.Item].Text, e.Label);
     }
 
     private void btnSafeSitesDelete_Click(object sender, System.EventArgs e)

@@ -720,13 +720,13 @@ namespace BelveMex
 
 		private void btnRun_Click(object sender, System.EventArgs e)
 		{
-			// Only Task items are run here, even though ShowControls also enables the button for
-			// Bookmark items. For those, this click does nothing.
+			// Task and Bookmark items are run, the ones ShowControls enables the button for; a
+			// bookmark runs as its task, as on the Bookmarks page.
 			if (0 == listViewSearch.SelectedItems.Count ||
-				!(listViewSearch.SelectedItems[0].Tag is Task))
+				!(listViewSearch.SelectedItems[0].Tag is Task || listViewSearch.SelectedItems[0].Tag is Bookmark))
 				return;
 			
-			WRCommunication.WRComm.RunTask(((Task)listViewSearch.SelectedItems[0].Tag).TaskID);
+			WRCommunication.WRComm.RunTask(listViewSearch.SelectedItems[0].Tag is Task ? ((Task)listViewSearch.SelectedItems[0].Tag).TaskID : ((Bookmark)listViewSearch.SelectedItems[0].Tag).TaskID);
 		}
 
 		/// <summary>

@@ -284,7 +284,7 @@ namespace BelveMex
     {
       // The panel counts as being on USB whenever the current storage path in the registry differs
       // from the local one, so any non-local path is treated as removable.
-      m_bOnUSB = WRTools.GetRegistryValue( WRTools.Obvelin, "StorageCurrentPath", null, false ).ToString() != WRTools.GetRegistryValue( WRTools.Obvelin, "StorageLocalPath", null, false ).ToString();
+      m_bOnUSB = Convert.ToString( WRTools.GetRegistryValue( WRTools.Obvelin, "StorageCurrentPath", null, false ) ) != Convert.ToString( WRTools.GetRegistryValue( WRTools.Obvelin, "StorageLocalPath", null, false ) );
       txtCurrentDB.Text = System.IO.Path.GetDirectoryName( DBStatus.DatabasePath );
       string szPath = System.IO.Path.Combine( System.IO.Path.Combine( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ), "Obvelin" ), "WebReplay" );
       if ( System.IO.Directory.Exists( szPath ) )
@@ -558,6 +558,9 @@ namespace BelveMex
             return;
           }
         }
+        // Edit dialogs are closed before the source changes so none stays bound to the old
+        // database.
+        EditDlgMgr.CloseAll();
         CSQLCEDbMgr.ChangeDBSource( System.IO.Directory.GetParent( szFileName ).FullName, dlgPassword.Password );
         // A USB database is being opened. The previously open local database returns to the local
         // list; a previously open USB database swaps into the chosen row.

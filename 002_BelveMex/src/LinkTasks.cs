@@ -56,6 +56,8 @@ namespace BelveMex
       EditDlgMgr.ChangeEditDlgTypeCallbacks(EDIT_DLG_TYPE.DLG_TASKS, null);
       if( disposing && components != null )
         components.Dispose();
+      if( disposing && listViewTasks.SmallImageList != null )
+        listViewTasks.SmallImageList.Dispose();
       base.Dispose( disposing );
     }
 
@@ -342,6 +344,9 @@ namespace BelveMex
         if (nTaskID > -1)
           listItem.SubItems.Add(szCategoryName);
 
+        // The list of the previous load is let go.
+        if (listViewTasks.SmallImageList != null)
+          listViewTasks.SmallImageList.Dispose();
         listViewTasks.SmallImageList = imageList;
         listViewTasks.LargeImageList = imageList;
       }

@@ -294,8 +294,8 @@ namespace BelveMex
             object oldesk = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false);
             // The page counts as running from USB whenever the current storage path differs from
             // the local one, so any path other than the local default is treated as the USB
-            // database. A missing value for either key throws here on ToString.
-            m_bIsOnUSB = (oobj.ToString() != oldesk.ToString());
+            // database. A missing value for either key reads as empty.
+            m_bIsOnUSB = (Convert.ToString(oobj) != Convert.ToString(oldesk));
 
             string str1 = "Use database on your {0}.";
             string str2 = null;
@@ -618,6 +618,8 @@ namespace BelveMex
                     return;
                 }
 
+                // Edit dialogs are closed first so none stays bound to the old database.
+                EditDlgMgr.CloseAll();
                 // ChangeDBSource takes the folder that holds WR.sdf, not the file path itself.
                 CSQLCEDbMgr.ChangeDBSource(Directory.GetParent(szDBPath).FullName, dlg.Password);
 

@@ -148,8 +148,8 @@ namespace BelveMex
                 ControlPanelMessage.ShowErrorDialog("Please enter a security key!");
                 return;
             }
-            // iPhoneSync returns true even when single logins fail. Those failures only reach
-            // ShowAssertOnly, not the error dialog.
+            // iPhoneSync returns false when any login fails; each failure also reaches
+            // ShowAssertOnly.
             object rete = CustomThreadMgr.RunThreadWithWaitDlg(iPhoneSync, this, false);
             if (rete != null && (bool)rete == true)
                 ControlPanelMessage.ShowSuccessDialog(
@@ -169,6 +169,7 @@ namespace BelveMex
             LinkiPhoneSync panelRef = param as LinkiPhoneSync;
             // The key is read once here and used for every login whose Key box is checked.
             string m_Pass = panelRef.txtPass.Text;//get password from user
+            bool bResult = true;
 
             for (int i = 0; i < panelRef.dataGridLogins.Rows.Count; i++)
             {
@@ -210,11 +211,16 @@ namespace BelveMex
                         catch (Exception exception)
                         {
                             ControlPanelMessage.ShowAssertOnly(exception.Message);
+                            bResult = false;
+                        }
+                        finally
+                        {
+                            lSqlReader.Close();
                         }
                     }
                 }
             }
-            return true;
+            return bResult;
         }
 
         #endregion

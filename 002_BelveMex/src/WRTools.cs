@@ -326,11 +326,14 @@ namespace BelveMex
 					// On major version 6 the key lives under Software\AppDataLow, which
 					// low-integrity processes can write to.
 					if (m_enWinVrs == WINVRS.WVRS_VISTA)
-						regkeyDeskperiece = regkeyDeskperiece.OpenSubKey("AppDataLow", true);
+						using (RegistryKey regkeySoftware = regkeyDeskperiece)
+							regkeyDeskperiece = regkeySoftware.OpenSubKey("AppDataLow", true);
 
 					// CreateSubKey opens the key if it exists and creates it otherwise, so the
-					// path is built on first run.
-					return regkeyDeskperiece = regkeyDeskperiece.CreateSubKey("Obvelin").CreateSubKey("WebReplay");
+					// path is built on first run. The keys on the way are closed.
+					using (RegistryKey regkeyParent = regkeyDeskperiece)
+					using (RegistryKey regkeyObvelin = regkeyParent.CreateSubKey("Obvelin"))
+						return regkeyDeskperiece = regkeyObvelin.CreateSubKey("WebReplay");
 				}
 				catch (Exception exc)
 				{
@@ -346,9 +349,9 @@ namespace BelveMex
 			{
 				try
 				{
-					// The Run key is opened writable; any missing link in the chain throws and
-					// ends in null.
-					return Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Run", true);
+					// The Run key is opened writable in one step, so no key on the way is left open;
+					// a missing link in the chain ends in null.
+					return Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 				}
 				catch (Exception exc)
 				{

@@ -1757,6 +1757,8 @@ namespace BelveMex
                 iLastSize = Convert.ToUInt32(this.Width << 16) + Convert.ToUInt32(this.Height); 
                 WRTools.SetRegistryValue(WRTools.Obvelin, "ControlPanelLastSize", iLastSize);
             }
+            else if (this.WindowState == FormWindowState.Maximized)
+                WRTools.SetRegistryValue(WRTools.Obvelin, "ControlPanelLastSize", iLastSize);	// 0: maximized
         }
 
         private void linkSettings_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

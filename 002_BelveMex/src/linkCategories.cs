@@ -724,6 +724,10 @@ namespace BelveMex {
 
       // Perform the sort with these new sort options.
       this.listViewCategories.Sort();
+      // The shown tag stays selected but may have moved to another index.
+      if (m_nSelectedCategory > -1 && listViewCategories.SelectedIndices.Count > 0) {
+        m_nSelectedCategory = listViewCategories.SelectedIndices[0];
+      }
     }
 
     private void listViewObjects_DoubleClick(object sender, System.EventArgs e) {
@@ -895,6 +899,13 @@ namespace BelveMex {
     }
 
     private void listViewCategories_DragOver(object sender, System.Windows.Forms.DragEventArgs e) {
+      // Only item lists dragged from this page are taken, as in the drop handler. Anything else
+      // leaves the flag below unset, since only this page's drag clears it again.
+      if (!e.Data.GetDataPresent(typeof(ArrayList))) {
+        e.Effect = DragDropEffects.None;
+        return;
+      }
+
       // This flag tells listViewCategories_SelectedIndexChanged to ignore the selection changes
       // that hovering causes below, so the item list is not reloaded while dragging.
       m_fDragState = true;
@@ -988,8 +999,9 @@ namespace BelveMex {
       Point clientPoint = listViewCategories.PointToClient(new Point(e.X, e.Y));
       ListViewItem itemAtMouse = listViewCategories.GetItemAt(clientPoint.X, clientPoint.Y);
 
-      //Drag S3:  search for category drop in the category control
-      if (itemAtMouse == null) {
+      //Drag S3:  search for category drop in the category control; the items shown must still
+      //          have their tag selected
+      if (itemAtMouse == null || m_nSelectedCategory == -1) {
         e.Effect = DragDropEffects.None;
         return;
       }
@@ -1058,7 +1070,9 @@ namespace BelveMex {
         }
       }
 
-      DBStaticMbr.transaction.Commit();
+      if (fResult) {
+        DBStaticMbr.transaction.Commit();
+      }
     }
 
     private void listViewObjects_SelectedIndexChanged(object sender, System.EventArgs e) {
@@ -1222,6 +1236,8 @@ namespace BelveMex {
 
         if (!fResult) {
           DBStaticMbr.transaction.Rollback();
+          // Rows already taken off the list come back with the tag's items.
+          listViewCategories_SelectedIndexChanged(null, EventArgs.Empty);
           ControlPanelMessage.ShowErrorDialog("Error moving item.");
           return;
         }

@@ -319,6 +319,7 @@ public class ShortcutMgr
                         {
                             strLinksFolderName = obj.ToString();
                         }
+                        rWebReplayReg.Close();
                     }
                     strFolder = System.IO.Path.Combine( strFolder, strLinksFolderName);
                     break;
@@ -337,8 +338,8 @@ public class ShortcutMgr
                     break;
             }
 
-            // create folder if it doesn't already exists
-            if (!System.IO.Directory.Exists(strFolder))
+            // create folder if it doesn't already exists; the toolbar location has none
+            if (strFolder.Length > 0 && !System.IO.Directory.Exists(strFolder))
             {
                 System.IO.Directory.CreateDirectory(strFolder);
             }
