@@ -47,13 +47,14 @@ namespace Tests
 			// The expiration date and password columns (no master password: not asked for); a sort
 			// by tags stays on the tags.
 			ListView list = Get<ListView>(page, "listViewLogins");
+			ListViewColumnSorter sorter = Get<ListViewColumnSorter>(page, "m_lvwColumnSorter");
 			page.GetType().GetMethod("listViewLogins_ColumnClick", Any).Invoke(page, new object[] { list, new ColumnClickEventArgs(2) });
 			Get<CheckBox>(page, "chkExpDate").Checked = true;
 			Assert.Empty(Answering(() => Get<CheckBox>(page, "chkShowPass").Checked = true, null));
 			Assert.Equal(new[] { "Mail", "", "joe", "s3cret" }, Texts(Items("Mail").Single()).Take(4));
-			Assert.Equal("Tags", list.Columns[Get<ListViewColumnSorter>(page, "m_lvwColumnSorter").SortColumn].Text);
+			Assert.Equal("Tags", list.Columns[sorter.SortColumn].Text);
 			Get<CheckBox>(page, "chkShowPass").Checked = false;
-			Assert.Equal("Tags", list.Columns[Get<ListViewColumnSorter>(page, "m_lvwColumnSorter").SortColumn].Text);
+			Assert.Equal("Tags", list.Columns[sorter.SortColumn].Text);
 		}
 
 		// New tags undone by a failed Save are offered, and made, again on the next one (J19).

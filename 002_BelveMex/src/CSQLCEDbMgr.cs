@@ -13,10 +13,12 @@ namespace BelveMex
 	public static class CSQLCEDbMgr
 	{
 		/// <summary>
-		/// Makes the WR.sdf in szDbFolder, opened with szPassword, the current database.
+		/// Makes the WR.sdf in szDbFolder, opened with szPassword, the current database. Edit
+		/// dialogs are closed first so none stays bound to the old database.
 		/// </summary>
 		public static void ChangeDBSource(string szDbFolder, string szPassword)
 		{
+			EditDlgMgr.CloseAll();
 			EldaFen.DBStaticMbr.dbinterface.CloseDatabase();
 			WRComm.WRCloseDB(true);
 			WRTools.SetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", szDbFolder);

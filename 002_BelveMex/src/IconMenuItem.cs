@@ -71,7 +71,6 @@ namespace BelveMex
 		{
 			base.OnDrawItem(e);
 
-			bool bSelected = false;
 			Brush opBrush;
 			Pen opPen;
 
@@ -82,7 +81,6 @@ namespace BelveMex
 			{
 				opBrush = new SolidBrush(cbr);
 				opPen = new Pen(cpen, 1);
-				bSelected = true;
 			}
 			else
 			{

@@ -403,10 +403,6 @@ namespace BelveMex
             return;
           }
         }
-        // Edit dialogs are closed before the source changes so none stays bound to the old
-        // database.
-        EditDlgMgr.CloseAll();
-    
         CSQLCEDbMgr.ChangeDBSource( System.IO.Directory.GetParent(szFileName).FullName , dlgPassword.Password );
         // A local database is being opened. If the current one was on USB, it goes back to the USB
         // list and the chosen row leaves the local list. Otherwise the two simply swap places in
@@ -558,9 +554,6 @@ namespace BelveMex
             return;
           }
         }
-        // Edit dialogs are closed before the source changes so none stays bound to the old
-        // database.
-        EditDlgMgr.CloseAll();
         CSQLCEDbMgr.ChangeDBSource( System.IO.Directory.GetParent( szFileName ).FullName, dlgPassword.Password );
         // A USB database is being opened. The previously open local database returns to the local
         // list; a previously open USB database swaps into the chosen row.

@@ -618,8 +618,6 @@ namespace BelveMex
                     return;
                 }
 
-                // Edit dialogs are closed first so none stays bound to the old database.
-                EditDlgMgr.CloseAll();
                 // ChangeDBSource takes the folder that holds WR.sdf, not the file path itself.
                 CSQLCEDbMgr.ChangeDBSource(Directory.GetParent(szDBPath).FullName, dlg.Password);
 

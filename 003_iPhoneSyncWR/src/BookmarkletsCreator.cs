@@ -63,7 +63,7 @@ namespace iPhoneSyncWR
             WriteBookmarkInChrome(loginName, url);
         }
 
-        private static string EscapeJsString(string value)
+        internal static string EscapeJsString(string value)
         {
             if (String.IsNullOrEmpty(value))
                 return value;

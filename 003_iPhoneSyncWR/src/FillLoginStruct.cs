@@ -51,11 +51,11 @@ namespace iPhoneSyncWR
 
             foreach (string site in fillLoginStruct.Keys)
             {
-                sb.Append("'" + site.Replace("\\", "\\\\").Replace("'", "\\'") + "':{");
+                sb.Append("'" + BookmarkletsCreator.EscapeJsString(site) + "':{");
 
                 foreach (string login in fillLoginStruct[site].Keys)
                 {
-                    sb.Append("'" + login.Replace("\\", "\\\\").Replace("'", "\\'") + "':{");
+                    sb.Append("'" + BookmarkletsCreator.EscapeJsString(login) + "':{");
 
                     foreach (string fieldDesc in fillLoginStruct[site][login].Keys)
                     {
