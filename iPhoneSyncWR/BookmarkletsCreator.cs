@@ -195,9 +195,7 @@ namespace iPhoneSyncWR
                 }
             }
 
-            string js = jsVars + AutoLoginJavascript;
-
-            return js;
+            return jsVars + AutoLoginJavascript;
         }
 
         private static String GetAbsoluteFilePath(String fileName)
