@@ -123,8 +123,8 @@ namespace WRSync
                     // writes into it.
                     resultTempDbPath = CreateTempEmptyDb();
                     ChangeDbPassword(resultTempDbPath, string.Empty, resultPwd);
-                    string resultIconsDirPath = Path.Combine(Path.GetDirectoryName(m_syncDbPath), ICONDIRNAME);
-                    DBSync sync = new DBSync(m_crntDbPath, m_crntDbPwd, copySyncDbPath, copySyncDbPwd, resultIconsDirPath, resultTempDbPath, resultPwd);
+                    string syncIconsDirPath = Path.Combine(Path.GetDirectoryName(m_syncDbPath), ICONDIRNAME);
+                    DBSync sync = new DBSync(m_crntDbPath, m_crntDbPwd, copySyncDbPath, copySyncDbPwd, syncIconsDirPath, resultTempDbPath, resultPwd);
                     bool dbChanged = sync.Sync();
                     if (dbChanged)
                     {
@@ -144,11 +144,11 @@ namespace WRSync
 
                         // Icons are read from the Icons folder next to the temp result file, which
                         // is in the temp folder.
-                        string resultIconsDirPath2 = Path.Combine(Path.GetDirectoryName(resultTempDbPath), ICONDIRNAME);
-                        string[] resultIconPaths = Directory.GetFiles(resultIconsDirPath2);
+                        string resultTempIconsDirPath = Path.Combine(Path.GetDirectoryName(resultTempDbPath), ICONDIRNAME);
+                        string[] resultIconPaths = Directory.GetFiles(resultTempIconsDirPath);
                         foreach (string resultIconPath in resultIconPaths)
                         {
-                            File.Copy(resultIconPath, Path.Combine(resultIconsDirPath, Path.GetFileName(resultIconPath)), true);
+                            File.Copy(resultIconPath, Path.Combine(syncIconsDirPath, Path.GetFileName(resultIconPath)), true);
                         }
                     }
                     // The local copy is replaced when data changed or when the user chose a new
@@ -160,8 +160,8 @@ namespace WRSync
                         File.Copy(resultTempDbPath, m_crntDbPath, true);
 
                         string crntIconsDirPath = Path.Combine(Path.GetDirectoryName(m_crntDbPath), ICONDIRNAME);
-                        string resultIconsDirPath2 = Path.Combine(Path.GetDirectoryName(resultTempDbPath), ICONDIRNAME);
-                        string[] resultIconPaths = Directory.GetFiles(resultIconsDirPath2);
+                        string resultTempIconsDirPath = Path.Combine(Path.GetDirectoryName(resultTempDbPath), ICONDIRNAME);
+                        string[] resultIconPaths = Directory.GetFiles(resultTempIconsDirPath);
                         foreach (string resultIconPath in resultIconPaths)
                         {
                             File.Copy(resultIconPath, Path.Combine(crntIconsDirPath, Path.GetFileName(resultIconPath)), true);
