@@ -63,10 +63,7 @@ namespace BelveMex
 			get {return m_szPasswords;}
 		}
 
-		/// <summary>
-		/// Despite the name, this returns the expiry date passed to the constructor.
-		/// </summary>
-		public DateTime LoginDate
+		public DateTime ExpDate
 		{
 			get
 			{
@@ -82,7 +79,7 @@ namespace BelveMex
 		{
 			get
 			{
-				return (DBStaticMbr.dbinterface).GetLoginNote((long)m_nLoginID);
+				return DBStaticMbr.dbinterface.GetLoginNote(m_nLoginID);
 			}
 		}
 

@@ -67,7 +67,7 @@ namespace BelveMex
                 int retVal = SYNC_ERR;
                 try
                 {                    
-                    String currentDB = DBStatus .DatabasePath;
+                    String currentDB = DBStatus.DatabasePath;
                     // The shared copy always has the fixed name WR.sdf inside the sync folder.
                     String syncDB = System.IO.Path.Combine(syncFolder, "WR.sdf");
                     string currentDbPassword = currToken.ToString();

@@ -610,25 +610,25 @@ namespace BelveMex
 
     private void ChangeIcon()
     {
-      OpenFileDialog saveFilsDialog = new OpenFileDialog();
+      OpenFileDialog openFileDialog = new OpenFileDialog();
 
 			string szBaseIconDir = m_IconFolder;
-      saveFilsDialog.InitialDirectory = szBaseIconDir;
+      openFileDialog.InitialDirectory = szBaseIconDir;
 
-			saveFilsDialog.Filter = "ico files (*.ico)|*.ico";
-			saveFilsDialog.FilterIndex = 1;
-			saveFilsDialog.RestoreDirectory = true;
-      saveFilsDialog.AddExtension = true;
+			openFileDialog.Filter = "ico files (*.ico)|*.ico";
+			openFileDialog.FilterIndex = 1;
+			openFileDialog.RestoreDirectory = true;
+      openFileDialog.AddExtension = true;
 
-      if (saveFilsDialog.ShowDialog() == DialogResult.OK)
+      if (openFileDialog.ShowDialog() == DialogResult.OK)
       {
         // A typed name that does not exist is ignored, leaving the icon and flags unchanged.
-        if (!File.Exists(saveFilsDialog.FileName))
+        if (!File.Exists(openFileDialog.FileName))
         {
           return;
         }
         
-        IconPath = saveFilsDialog.FileName;
+        IconPath = openFileDialog.FileName;
         m_fIconChanged = true;   
         Applay.Enabled = true;    
       }
@@ -643,7 +643,6 @@ namespace BelveMex
       string szIconPath = m_IconPath;
 
       string szBaseIconDir = m_IconFolder;
-      szIconPath = szIconPath.Remove(nIndex, szIconPath.Length - nIndex);
       szIconPath = szIconPath.Remove(nIndex, szIconPath.Length - nIndex);
       
       if (szIconPath != szBaseIconDir)

@@ -701,11 +701,11 @@ namespace BelveMex
 					{
 						// 6. Insert new categories
 						string szIconName;
-						int nNullID;
+						int nIconID;
 
 						// New tags are created with the icon ID returned here, and their menu
 						// entries use the same icon.
-						WRTools.GetFirstIcon(DBStaticMbr.transaction, out	szIconName, out nNullID);
+						WRTools.GetFirstIcon(DBStaticMbr.transaction, out	szIconName, out nIconID);
 						string szIconPath = WRTools.GetIconPath(m_IconFolder, szIconName);
 
 						foreach(string szCat in arrNewCat)
@@ -713,7 +713,7 @@ namespace BelveMex
 							if(szCat.Length == 0)
 								continue;
 
-							fSuccess = DBStaticMbr.dbinterface.AddCategory(DBStaticMbr.transaction, szCat, nNullID);
+							fSuccess = DBStaticMbr.dbinterface.AddCategory(DBStaticMbr.transaction, szCat, nIconID);
 							if(fSuccess)
 							{
 								m_arrAllCateg.Add(szCat);
@@ -963,7 +963,7 @@ namespace BelveMex
 				m_szIconPath = value;
 			}
 		}
-		public DateTime LoginDate
+		public DateTime ExpDate
 		{
 			set 
 			{
@@ -1100,7 +1100,7 @@ namespace BelveMex
 				LoginName = szLoginName;
 				SetUsers(szUsers.Length > 0 ? szUsers : null);
 				IconPath = szIconPath;
-				LoginDate = dtExpired;
+				ExpDate = dtExpired;
 				SetPasswords(szPass1, szPass2);
 				LoginNote = DBStaticMbr.dbinterface.GetLoginNote(m_nLoginID);
 				// Clears any refresh callback, so after a dialog initialised here Save will not
@@ -1303,13 +1303,13 @@ namespace BelveMex
 			// then copy that file to the path
 			int delim = m_szIconPath.LastIndexOf(Path.DirectorySeparatorChar);
 			string szPath = m_szIconPath;
-			string szIconPath = m_IconFolder;
+			string szIconFolder = m_IconFolder;
 			szPath = szPath.Remove(delim, szPath.Length - delim);
-			if(szPath != szIconPath)
+			if(szPath != szIconFolder)
 			{
 				try
 				{
-					szPath = szIconPath + m_szIconPath.Remove(0, szPath.Length);
+					szPath = szIconFolder + m_szIconPath.Remove(0, szPath.Length);
 					File.Copy(m_szIconPath, szPath, false);
 				}
 				catch(IOException e)
@@ -1361,7 +1361,7 @@ namespace BelveMex
 			}
 
 			// Remove absolute path - construct local path
-			IconPath = szIconPath + Path.DirectorySeparatorChar + szIconName + ".ico";
+			IconPath = szIconFolder + Path.DirectorySeparatorChar + szIconName + ".ico";
 			return true;
 		}
 		private void txtNote_TextChanged(object sender, System.EventArgs e)

@@ -381,11 +381,11 @@ namespace BelveMex
 				}
 				DataSetProfiles.ProfilesRow row = (DataSetProfiles.ProfilesRow)d.Profiles.Rows[0];
 				textProfileName.Text = (!row.IsNameNull() ? row.Name : string.Empty);
-				string	root = string.Empty;
+				string	szIcon = string.Empty;
 				if (!row.IsIconNameNull())
-					root = WRTools.GetIconPath(m_szIconFolder, row.IconName);
-				IconPath = root;
-				m_szRealIconPath = root;
+					szIcon = WRTools.GetIconPath(m_szIconFolder, row.IconName);
+				IconPath = szIcon;
+				m_szRealIconPath = szIcon;
 				Note = (!row.IsNoteNull() ? row.Note : string.Empty);
 				Callback = null;
 
@@ -403,7 +403,6 @@ namespace BelveMex
 					// already been filled in.
 					if (ds == null || ds.SectionInst.Rows.Count == 0)
 						return false;
-					images.ColorDepth = ColorDepth.Depth32Bit;
 
 					foreach(DataSetSections.SectionInstRow sectionrow in ds.SectionInst.Rows)
 					{
@@ -413,10 +412,10 @@ namespace BelveMex
 						ListViewItem item = new ListViewItem(szName);
 						SectionInstInfo unit = new SectionInstInfo(szName, sectionrow.SectionInstID, 
 							sectionrow.AllowNewInstance, sectionrow.SectionDefID, sectionrow.SectionDefName);
-						root = string.Empty;
+						szIcon = string.Empty;
 						if (!sectionrow.IsIconNameNull())
-							root = sectionrow.IconName;
-						System.Drawing.Icon icon = WRTools.GetResourceIconFromSDIconName(root);
+							szIcon = sectionrow.IconName;
+						System.Drawing.Icon icon = WRTools.GetResourceIconFromSDIconName(szIcon);
 						if (icon == null)
 						{
 							item.ImageIndex = -1;

@@ -112,7 +112,7 @@ namespace BelveMex
 
         private string GetWindowsUserName()
         {
-            string sUserName = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToString();
+            string sUserName = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
             // "DOMAIN\jdoe" gives "jdoe". A name ending in '\' gives "", which the caller rejects.
             int nFound = sUserName.LastIndexOf('\\');
             if (nFound != -1)
@@ -156,8 +156,7 @@ namespace BelveMex
                     sTaskName.Replace('|', ' ');
                     sTaskName.Replace('.', ' ');
 
-                    string sTaskName1 = sTaskName.ToString();
-                    task = cTasks.CreateTask(sTaskName1);
+                    task = cTasks.CreateTask(sTaskName.ToString());
                     if (task == null)
                         throw new Exception("Can not create task!");
                     

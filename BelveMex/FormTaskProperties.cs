@@ -514,7 +514,7 @@ namespace BelveMex
                 TaskNote = DBStaticMbr.dbinterface.GetTaskNote( m_nTaskID );
                 // Bit 0 of Flags is the quick-search (Accelerator) flag. The other bits are kept
                 // in m_nTaskFlags and written back unchanged.
-                chkBoxSearchTask.Checked = !((tasksRow.Flags & 1) == 0);
+                chkBoxSearchTask.Checked = (tasksRow.Flags & 1) != 0;
                 m_nTaskFlags = tasksRow.Flags;
                 // Clears any refresh callback, so a caller must set Callback after this method,
                 // not before.
@@ -596,9 +596,9 @@ namespace BelveMex
 		    String szCurrentText = txtCateg.Text;
 		    char[] split_array = { ',' };
 		    String [] arrSplit = szCurrentText.Split( split_array );
-		    foreach( String szFoo in arrSplit )
+		    foreach( String szName in arrSplit )
 		    {
-			    if( szFoo.Trim().ToUpper() == ((MenuItem) sender).Text.ToUpper() )
+			    if( szName.Trim().ToUpper() == ((MenuItem) sender).Text.ToUpper() )
 					return;
 		    }
 
@@ -813,8 +813,8 @@ namespace BelveMex
             {
                 string[] arrCateg;
 
-                ArrayList arrTmpBoxLocal = new ArrayList();
-                string szCategZ = String.Empty; //new categories to be created
+                ArrayList arrNewCat = new ArrayList();
+                string szMessage = String.Empty; //new categories to be created
                 string szNewCat = txtCateg.Text; //entered categories
 
                 char[] split_array = {','};
@@ -822,17 +822,17 @@ namespace BelveMex
                  // links are removed.
                  arrCateg = szNewCat.Split(split_array);
                 //iau categoriile 
-                foreach (string szFoo in arrCateg)
+                foreach (string szName in arrCateg)
 				{
 					// Entries are trimmed. Blank ones, such as the tail of "a, b, ", are skipped.
-					if( szFoo.Trim().Length == 0 )
+					if( szName.Trim().Length == 0 )
 						continue;
 
-					string szCat = szFoo.Trim();
+					string szCat = szName.Trim();
 					bool fPresent = false;
-					foreach( string szFoo1 in m_arrAllCateg )
+					foreach( string szExistCat in m_arrAllCateg )
 					{
-						if( szCat.ToUpper() == szFoo1.ToUpper() )
+						if( szCat.ToUpper() == szExistCat.ToUpper() )
 						{
 							fPresent = true;
 							break;
@@ -843,9 +843,9 @@ namespace BelveMex
 					// ignoring case. So "Foo, foo" asks to create it once.
 					if( !fPresent )
 					{
-						foreach( string szFoo1 in arrTmpBoxLocal )
+						foreach( string szExistCat in arrNewCat )
 						{
-							if( szCat.ToUpper() == szFoo1.ToUpper() )
+							if( szCat.ToUpper() == szExistCat.ToUpper() )
 							{
 								fPresent = true;
 								break;
@@ -854,37 +854,37 @@ namespace BelveMex
 
 						if( !fPresent )
 						{
-							szCategZ = szCategZ + szCat + Environment.NewLine;
-							arrTmpBoxLocal.Add( szCat );
+							szMessage = szMessage + szCat + Environment.NewLine;
+							arrNewCat.Add( szCat );
 						}
 					}
                     }
 
 
-                if (szCategZ.Length > 0)
+                if (szMessage.Length > 0)
                 {
 
-                    DialogResult dr = ControlPanelMessage.ShowYesNoDialog(String.Format("These tags do not exists, {0}do you want to create them?{0}{1}", Environment.NewLine, szCategZ));
+                    DialogResult dr = ControlPanelMessage.ShowYesNoDialog(String.Format("These tags do not exists, {0}do you want to create them?{0}{1}", Environment.NewLine, szMessage));
 
 
                     // On No, nothing is created, but the task is still relinked to every entered
                     // name below.
                     if (dr == DialogResult.Yes)
                     {
-                        string troller;
-                        int index;
+                        string szIconName;
+                        int nIconID;
                         // Every new tag gets the first icon from the database.
-                        WRTools.GetFirstIcon(DBStaticMbr.transaction, out troller, out index);
-                        String szPath = WRTools.GetIconPath(m_IconFolder, troller);
-                        foreach (string szFoo1 in arrTmpBoxLocal)
+                        WRTools.GetFirstIcon(DBStaticMbr.transaction, out szIconName, out nIconID);
+                        String szPath = WRTools.GetIconPath(m_IconFolder, szIconName);
+                        foreach (string szNameToAdd in arrNewCat)
                         {
-                            if (szFoo1.Length != 0)
+                            if (szNameToAdd.Length != 0)
                             {
-                                bool fAddCat = DBStaticMbr.dbinterface.AddCategory(DBStaticMbr.transaction, szFoo1, index);
+                                bool fAddCat = DBStaticMbr.dbinterface.AddCategory(DBStaticMbr.transaction, szNameToAdd, nIconID);
                                 if (fAddCat)
                                 {
-                                    m_arrAllCateg.Add(szFoo1);
-                                    contextMenuCateg.MenuItems.Add(new IconMenuItem(szFoo1, szPath, new EventHandler(MenuItem_OnClick), Shortcut.None));
+                                    m_arrAllCateg.Add(szNameToAdd);
+                                    contextMenuCateg.MenuItems.Add(new IconMenuItem(szNameToAdd, szPath, new EventHandler(MenuItem_OnClick), Shortcut.None));
                                 }
                                 else
                                     goto L_HANDLE_ERROR;
@@ -901,13 +901,13 @@ namespace BelveMex
                     goto L_HANDLE_ERROR;
                 
 
-                foreach( string szFoo in arrCateg )
+                foreach( string szName in arrCateg )
 				{
 					// Blank entries, such as " ", are skipped here too.
-					if( szFoo.Trim().Length == 0 )
+					if( szName.Trim().Length == 0 )
 						continue;
 
-					bool fAddTask = DBStaticMbr.dbinterface.AddTaskToCategory(DBStaticMbr.transaction, m_nTaskID, szFoo.Trim());
+					bool fAddTask = DBStaticMbr.dbinterface.AddTaskToCategory(DBStaticMbr.transaction, m_nTaskID, szName.Trim());
 					if( !fAddTask )
 						goto L_HANDLE_ERROR;
 				}
@@ -994,13 +994,13 @@ namespace BelveMex
             arrSplit = szCurCateg.Split(split_array);
             for (int i = 0; i < arrSplit.Length; i++)
             {
-                String szFoo = arrSplit[i].Trim().ToUpper();
-                if (szFoo.Length == 0)
+                String szUpper = arrSplit[i].Trim().ToUpper();
+                if (szUpper.Length == 0)
                     continue;
                 bool fPresent = false;
                 for (int j = 0; j < i; j++)
                 {
-                    if (szFoo == arrSplit[j].Trim().ToUpper())
+                    if (szUpper == arrSplit[j].Trim().ToUpper())
                     {
                         fPresent = true;
                         break;
@@ -1059,7 +1059,7 @@ namespace BelveMex
             // Toggles rather than sets, so checking and unchecking again leaves nothing to save.
             // The save writes Flags ^ 1, which flips bit 0 of the loaded value. For example,
             // loaded 6 and checked once gives 7.
-            m_fSearchChanged = (!m_fSearchChanged) ? true : false;
+            m_fSearchChanged = !m_fSearchChanged;
             Applay.Enabled = true;
         }
 

@@ -863,11 +863,11 @@ namespace BelveMex
 						{
 							// Year 1 is the "no date" marker and shows as empty; other dates are
 							// written as yyyy/MM/dd, which sorts correctly as text.
-							newItem.SubItems.Add(((LoginInfo)listViewLogins.Items[i].Tag).LoginDate.Year == 1 ? 
+							newItem.SubItems.Add(((LoginInfo)listViewLogins.Items[i].Tag).ExpDate.Year == 1 ? 
 								String.Empty : String.Format("{0:D4}/{1:D2}/{2:D2}",
-								((LoginInfo)listViewLogins.Items[i].Tag).LoginDate.Year,
-								((LoginInfo)listViewLogins.Items[i].Tag).LoginDate.Month,
-								((LoginInfo)listViewLogins.Items[i].Tag).LoginDate.Day));
+								((LoginInfo)listViewLogins.Items[i].Tag).ExpDate.Year,
+								((LoginInfo)listViewLogins.Items[i].Tag).ExpDate.Month,
+								((LoginInfo)listViewLogins.Items[i].Tag).ExpDate.Day));
 						}
 						// add remaining subitems
 						newItem.SubItems.Add(listViewLogins.Items[i].SubItems[j]);

@@ -116,7 +116,7 @@ namespace BelveMex
         /// </summary>
         public bool IsVisible(int iIndexer)
         {
-            return !(((Panel_Priority)m_panelList[iIndexer]).m_iPanelPriority == Priority.NOT_SHOW);
+            return ((Panel_Priority)m_panelList[iIndexer]).m_iPanelPriority != Priority.NOT_SHOW;
         }
 
         private static System.Drawing.Color Color_Border_P_HEIGTH = System.Drawing.ColorTranslator.FromOle(11575471);

@@ -206,11 +206,8 @@ namespace BelveMex
 
 		public static string GetSyncKeyValue()
 		{
-			
 			// Null when the value is missing, is not a string, or the registry read failed.
-			String ret =  GetRegistryValue(WRTools.Obvelin, GetSyncKeyName(), null, false) as string;
-			
-			return ret;
+			return GetRegistryValue(WRTools.Obvelin, GetSyncKeyName(), null, false) as string;
 		}
 
 		public static void DeleteSyncKey(string UserName)

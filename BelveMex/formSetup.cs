@@ -44,15 +44,15 @@ namespace BelveMex
             object LastSize = WRTools.GetRegistryValue(WRTools.Obvelin, "ControlPanelLastSize", null, false);
             if (LastSize != null)
             {
-                uint iConvertToCardinal = Convert.ToUInt32(LastSize);
-                if (iConvertToCardinal == 0)
+                uint iLastSize = Convert.ToUInt32(LastSize);
+                if (iLastSize == 0)
                 {
                     this.WindowState = FormWindowState.Maximized;
                 }
                 else
                 {
-                    this.Height = Convert.ToInt32(iConvertToCardinal & 0x00FFFF);
-                    this.Width = Convert.ToInt32(iConvertToCardinal >> 16);
+                    this.Height = Convert.ToInt32(iLastSize & 0x00FFFF);
+                    this.Width = Convert.ToInt32(iLastSize >> 16);
                     this.StartPosition = FormStartPosition.CenterScreen;
                 }
             }
@@ -982,8 +982,7 @@ namespace BelveMex
             if (oValue == null)
                 return String.Empty;
 
-            string sDatabasePath = System.IO.Path.Combine((string)oValue, "WR.sdf");
-            return sDatabasePath;
+            return System.IO.Path.Combine((string)oValue, "WR.sdf");
         }
 
         public static bool OpenDatabase()
@@ -1212,9 +1211,9 @@ namespace BelveMex
                         LoadFormToPanel(new LinkLogins(), panelBackGround);
                     break;
                 case BelveMex.SETTINGS_TAB_PAGE.TAB_MACRO_PAGE:
-                    int flag = (int)EldaFen.DBStaticMbr.dbinterface.GetTaskFlag(m_initialItem);
+                    int flag = EldaFen.DBStaticMbr.dbinterface.GetTaskFlag(m_initialItem);
 
-                    if (flag == 4)
+                    if (flag == (int)EldaFen.TASK_FLAG_BITS.BOOKMARK)
                         LoadFormToPanel(new LinkBookmarks(), panelBackGround);
                     else
                         LoadFormToPanel(new LinkTasks(), panelBackGround);
@@ -1455,9 +1454,9 @@ namespace BelveMex
 
         public void ShowTaskProperties(int nTaskID)
         {
-            int flag = (int)EldaFen.DBStaticMbr.dbinterface.GetTaskFlag(nTaskID);
+            int flag = EldaFen.DBStaticMbr.dbinterface.GetTaskFlag(nTaskID);
 
-            if (flag == 4)
+            if (flag == (int)EldaFen.TASK_FLAG_BITS.BOOKMARK)
             {
                 EditDlgMgr.ShowEditDialog(EDIT_DLG_TYPE.DLG_BOOKMARKS, nTaskID);
                 if (m_usrCtrlPresentForm is LinkBookmarks)

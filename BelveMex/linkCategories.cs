@@ -1173,7 +1173,7 @@ namespace BelveMex {
       DBStaticMbr.transaction = DBStaticMbr.dbinterface.ConnectionStorage.BeginTransaction();
       // The first selected index is kept so that a nearby item can be selected again once the
       // removed rows are gone.
-      int nIndex2 = listViewObjects.SelectedIndices[0];
+      int nFirstSelected = listViewObjects.SelectedIndices[0];
       bool fResult = true;
 
       //Go thru all tasks, assign to new category if only one and delete the tasks
@@ -1248,11 +1248,11 @@ namespace BelveMex {
       if (listViewObjects.Items.Count > 0) {
         // If the removed rows were at the end, the index steps back one. For example, with 5 rows,
         // removing rows 3 and 4 leaves 3 rows, so index 3 becomes 2.
-        if (listViewObjects.Items.Count <= nIndex2) {
-          nIndex2--;
+        if (listViewObjects.Items.Count <= nFirstSelected) {
+          nFirstSelected--;
         }
 
-        listViewObjects.Items[nIndex2].Selected = true;
+        listViewObjects.Items[nFirstSelected].Selected = true;
       }
     }
 

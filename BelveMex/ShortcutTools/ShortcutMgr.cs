@@ -309,17 +309,17 @@ public class ShortcutMgr
                     strFolder = System.Environment.GetFolderPath(
                         System.Environment.SpecialFolder.Favorites);
 
-                    Microsoft.Win32.RegistryKey rWebReplayReg = 
+                    Microsoft.Win32.RegistryKey rToolbarReg = 
                         Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar");
-                    if(rWebReplayReg!=null)
+                    if(rToolbarReg!=null)
                     {
                         // The registry value names the Links folder under Favorites.
-                        object obj = rWebReplayReg.GetValue("LinksFolderName");
+                        object obj = rToolbarReg.GetValue("LinksFolderName");
                         if( obj!=null )
                         {
                             strLinksFolderName = obj.ToString();
                         }
-                        rWebReplayReg.Close();
+                        rToolbarReg.Close();
                     }
                     strFolder = System.IO.Path.Combine( strFolder, strLinksFolderName);
                     break;

@@ -37,11 +37,9 @@ namespace WRCommunication
         /// </summary>
         static WRComm()
         {
-            IntPtr msg = WRWindowsAPI.RegisterWindowMessage("BelveMex to WebReplay comm msg");
-            C_UI2WR_COMMUNICATION_MSG = msg.ToInt32();
+            C_UI2WR_COMMUNICATION_MSG = WRWindowsAPI.RegisterWindowMessage("BelveMex to WebReplay comm msg").ToInt32();
 
-            IntPtr msg2 = WRWindowsAPI.RegisterWindowMessage("WebReplay to BelveMex comm msg");
-            C_WR2UI_COMMUNICATION_MSG = msg2.ToInt32();
+            C_WR2UI_COMMUNICATION_MSG = WRWindowsAPI.RegisterWindowMessage("WebReplay to BelveMex comm msg").ToInt32();
 
             m_WRComm = null;     
             m_hWRApp = IntPtr.Zero;
@@ -194,7 +192,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_STATE_CHANGED, (int)0);
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_STATE_CHANGED, 0);
 
             return true;
         }
@@ -204,7 +202,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_PROFILE, (int)nProfileID);
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_PROFILE, nProfileID);
 
             return true;
         }
@@ -215,7 +213,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_TRAY_ICON, (int)nState);
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_UPDATE_TRAY_ICON, nState);
 
             return true;
         }
@@ -227,7 +225,7 @@ namespace WRCommunication
 
             // The settings window handle goes out as LParam. The same is true for the about box,
             // the toolbar dialog and activation.
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_CHECK_UPDATES, (int) m_frmMain.GetHandle());
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_CHECK_UPDATES, m_frmMain.GetHandle());
 
             return true;
         }
@@ -237,7 +235,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_SHOW_ABOUTBOX, (int) m_frmMain.GetHandle());
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_SHOW_ABOUTBOX, m_frmMain.GetHandle());
 
             return true;
 
@@ -248,7 +246,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_SHOW_TOOLBAR, (int)m_frmMain.GetHandle());
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_SHOW_TOOLBAR, m_frmMain.GetHandle());
 
             return true;
         }
@@ -258,7 +256,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_ACTIVATE_WEBREPLAY, (int)m_frmMain.GetHandle());
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_ACTIVATE_WEBREPLAY, m_frmMain.GetHandle());
 
             return true;
         }
@@ -278,7 +276,7 @@ namespace WRCommunication
             if (!SetupWRCommWnd())
                 return false;
 
-            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_RUN_TAG, (int)nTag);
+            WRWindowsAPI.PostMessage(m_hWRApp, C_UI2WR_COMMUNICATION_MSG, (int)E_UI_2_WR_COMMUNICATION.E_UI_2_WR_RUN_TAG, nTag);
 
             return true;
 
