@@ -476,9 +476,9 @@ namespace BelveMex
       InitColumnSorter();
       SetIconFolder();
       InitListViewBookmarks();
-      cboxView.Items.Add(new CView(("Details"), System.Windows.Forms.View.Details));
-      cboxView.Items.Add(new CView(("Icon"), System.Windows.Forms.View.LargeIcon));
-      cboxView.Items.Add(new CView(("List"), System.Windows.Forms.View.List));
+      cboxView.Items.Add(new CView("Details", System.Windows.Forms.View.Details));
+      cboxView.Items.Add(new CView("Icon", System.Windows.Forms.View.LargeIcon));
+      cboxView.Items.Add(new CView("List", System.Windows.Forms.View.List));
       cboxView.SelectedIndex = 0;
       ShowControls();
     }

@@ -789,7 +789,7 @@ namespace BelveMex
         {
             // Any strength outside the three cases below falls to the default and hides the
             // password notice.
-            PASSWORD_STRENGTH passStr = (PASSWORD_STRENGTH)(DBStatus.DatabasePasswordStrength);
+            PASSWORD_STRENGTH passStr = DBStatus.DatabasePasswordStrength;
             
             switch(passStr)
             {
@@ -850,7 +850,7 @@ namespace BelveMex
             }
 
             if (iExp1 == 1)
-                labelExpText.Text = String.Format("1 login has expired.");
+                labelExpText.Text = "1 login has expired.";
             else if( iExp1 > 0 )
                 labelExpText.Text = String.Format("{0} logins have expired.", iExp1);
 
@@ -858,7 +858,7 @@ namespace BelveMex
             if (iExp1 > 0 && iExp2 > 0)
                 labelExpText.Text += " ";
             if (iExp2 == 1)
-                labelExpText.Text += String.Format("1 login expires in less than one week.");
+                labelExpText.Text += "1 login expires in less than one week.";
             else if( iExp2 > 0 )
                 labelExpText.Text += String.Format("{0} logins will expire in less than one week.", iExp2);
 

@@ -16,8 +16,8 @@ public class LinkSafeSites : BelveMex.CustomUserControl
 	private System.Windows.Forms.Button btnSafeSitesDelete;
 	private System.Windows.Forms.Button btnSafeSitesAdd;
 	private System.Windows.Forms.ListView listViewTrustedSites;
-	private System.Windows.Forms.ColumnHeader ColumnHeader;
-	private BelveMex.TitleLabel lblBackupRestore;
+	private System.Windows.Forms.ColumnHeader columnHeaderSite;
+	private BelveMex.TitleLabel lblTitle;
 	// Required designer variable.
 	private System.ComponentModel.Container components = null;
 		
@@ -50,8 +50,8 @@ public class LinkSafeSites : BelveMex.CustomUserControl
             this.btnSafeSitesDelete = new System.Windows.Forms.Button();
             this.btnSafeSitesAdd = new System.Windows.Forms.Button();
             this.listViewTrustedSites = new System.Windows.Forms.ListView();
-            this.ColumnHeader = new System.Windows.Forms.ColumnHeader();
-            this.lblBackupRestore = new BelveMex.TitleLabel();
+            this.columnHeaderSite = new System.Windows.Forms.ColumnHeader();
+            this.lblTitle = new BelveMex.TitleLabel();
             this.SuspendLayout();
             // btnSafeSitesDelete
             this.btnSafeSitesDelete.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
@@ -76,7 +76,7 @@ public class LinkSafeSites : BelveMex.CustomUserControl
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.listViewTrustedSites.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.ColumnHeader});
+            this.columnHeaderSite});
             this.listViewTrustedSites.FullRowSelect = true;
             this.listViewTrustedSites.HideSelection = false;
             this.listViewTrustedSites.LabelEdit = true;
@@ -88,19 +88,19 @@ public class LinkSafeSites : BelveMex.CustomUserControl
             this.listViewTrustedSites.View = System.Windows.Forms.View.Details;
             this.listViewTrustedSites.AfterLabelEdit += new System.Windows.Forms.LabelEditEventHandler(this.listViewTrustedSites_AfterLabelEdit);
             this.listViewTrustedSites.SelectedIndexChanged += new System.EventHandler(this.listViewTrustedSites_SelectedIndexChanged);
-            // ColumnHeader
-            this.ColumnHeader.Text = "Trusted Sites";
-            this.ColumnHeader.Width = 376;
-            // lblBackupRestore
-            this.lblBackupRestore.AutoSize = true;
-            this.lblBackupRestore.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))));
-            this.lblBackupRestore.Location = new System.Drawing.Point(4, 0);
-            this.lblBackupRestore.Name = "lblBackupRestore";
-            this.lblBackupRestore.Size = new System.Drawing.Size(100, 20);
-            this.lblBackupRestore.TabIndex = 0;
-            this.lblBackupRestore.Text = "Trusted sites";
+            // columnHeaderSite
+            this.columnHeaderSite.Text = "Trusted Sites";
+            this.columnHeaderSite.Width = 376;
+            // lblTitle
+            this.lblTitle.AutoSize = true;
+            this.lblTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))));
+            this.lblTitle.Location = new System.Drawing.Point(4, 0);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(100, 20);
+            this.lblTitle.TabIndex = 0;
+            this.lblTitle.Text = "Trusted sites";
             // LinkSafeSites
-            this.Controls.Add(this.lblBackupRestore);
+            this.Controls.Add(this.lblTitle);
             this.Controls.Add(this.listViewTrustedSites);
             this.Controls.Add(this.btnSafeSitesAdd);
             this.Controls.Add(this.btnSafeSitesDelete);

@@ -681,7 +681,7 @@ namespace BelveMex
             // All registry reads below depend on this key. When it is null, the registry settings
             // keep their designer defaults, but the start-up and web auto-fill settings are still
             // loaded.
-            m_regkeyapp = WRTools.Obvelin; ;
+            m_regkeyapp = WRTools.Obvelin;
 
             if (m_regkeyapp != null)
             {
@@ -788,7 +788,7 @@ namespace BelveMex
 
                 if (val != null)
                 {
-                    checkBoxDontDetectLoginsWhileLocked.Checked = (0 == (Int32)val) ? false : true;
+                    checkBoxDontDetectLoginsWhileLocked.Checked = 0 != (Int32)val;
                 }
 
                 // Accelerators:Enable accelerators
@@ -833,19 +833,17 @@ namespace BelveMex
                 }
 
                 // Accelerators:Mouse Button
-                val = WRTools.GetRegistryValue(m_regkeyapp, "SearchMouseButton", 0, true);
+                val = WRTools.GetRegistryValue(m_regkeyapp, "SearchMouseButton", (Int32)MOUSE_BTN.RIGHT, true);
                 if (val != null)
                 {
-                    // The stored numbers are mapped by hand: 1 is Left, 0 is Right, and anything
-                    // else is Middle. Saving writes the value of the MOUSE_BTN enum, so the two
-                    // directions agree only if that enum's values match this mapping.
+                    // Any other stored value falls back to Middle.
                     switch ((Int32)val)
                     {
-                        case 1:
+                        case (Int32)MOUSE_BTN.LEFT:
                             rbLeft.Checked = true;
                             m_enMouse = MOUSE_BTN.LEFT;
                             break;
-                        case 0:
+                        case (Int32)MOUSE_BTN.RIGHT:
                             rbRight.Checked = true;
                             m_enMouse = MOUSE_BTN.RIGHT;
                             break;
@@ -885,7 +883,7 @@ namespace BelveMex
 			string val1 = DBStaticMbr.dbinterface.GetDbSetting(DBStaticMbr.SETTING_LOGIN_AUTOFILL);
 			// Anything but the exact string "1", including null or empty, leaves web auto-fill
 			// unchecked.
-			checkBoxLoginAutoFill.Checked = (!String.IsNullOrEmpty(val1) && (val1 == "1"));
+			checkBoxLoginAutoFill.Checked = (val1 == "1");
                 
             // all bottons are up to date with they last value
             m_fWebAutoFill = false;
@@ -1434,9 +1432,9 @@ namespace BelveMex
                 return;
             }
 
-            DialogResult enongre = ControlPanelMessage.ShowWarningDialog("In order to perform repair, Web Replay Management Studio window will close itself. Do you want to continue?");
+            DialogResult enResult = ControlPanelMessage.ShowWarningDialog("In order to perform repair, Web Replay Management Studio window will close itself. Do you want to continue?");
             // Repair is started and then the app is told to exit, but only when the user confirms.
-            if (DialogResult.OK == enongre)
+            if (DialogResult.OK == enResult)
             {
                 WRComm.Repair();
                 WRComm.WRExitApp();

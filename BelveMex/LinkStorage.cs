@@ -308,9 +308,9 @@ namespace BelveMex
       System.Collections.ArrayList usbdrives = new System.Collections.ArrayList();
       foreach ( string szDrive in szDrives )
       {
-        // A drive type of 2 is the Win32 removable-drive code. Only those drives are searched, and
-        // only for a fixed WebReplay2.0 folder holding WR.sdf.
-        if ( WRCommunication.WRWindowsAPI.GetDriveType( szDrive ) == 2 )
+        // Only removable drives are searched, and only for a fixed WebReplay2.0 folder holding
+        // WR.sdf.
+        if ( WRCommunication.WRWindowsAPI.GetDriveType( szDrive ) == (int)WRCommunication.WRWindowsAPI.DriveType.DRIVE_REMOVABLE )
         {
           string szTmp = System.IO.Path.Combine( System.IO.Path.Combine( szDrive, "WebReplay2.0" ), "WR.sdf" );
           if ( System.IO.File.Exists( szTmp ) )

@@ -593,9 +593,9 @@ namespace BelveMex
       SetIconFolder();
       // Loads with login macros hidden, to match the checkbox, which starts checked.
       InitListViewTasks(true);
-      cboxView.Items.Add(new CView(("Details"), System.Windows.Forms.View.Details));
-      cboxView.Items.Add(new CView(("Icon"), System.Windows.Forms.View.LargeIcon));
-      cboxView.Items.Add(new CView(("List"), System.Windows.Forms.View.List));
+      cboxView.Items.Add(new CView("Details", System.Windows.Forms.View.Details));
+      cboxView.Items.Add(new CView("Icon", System.Windows.Forms.View.LargeIcon));
+      cboxView.Items.Add(new CView("List", System.Windows.Forms.View.List));
       // Setting the index raises SelectedIndexChanged, which applies the Details view.
       cboxView.SelectedIndex = 0;
       ShowControls();

@@ -27,7 +27,7 @@ namespace BelveMex
         private System.Windows.Forms.Panel panelNoDB;
         private System.Windows.Forms.LinkLabel linkSwitch;
         private PictureBox pictureBox1;
-        private BelveMex.TitleLabel lblMaintenance;
+        private BelveMex.TitleLabel lblTitle;
         private LinkLabel linkGetUSBVersion;
         private LinkLabel linkSyncUSBLocal;
         private Label crntDriveLbl;
@@ -82,7 +82,7 @@ namespace BelveMex
             this.panelNoDB = new System.Windows.Forms.Panel();
             this.linkGetUSBVersion = new System.Windows.Forms.LinkLabel();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.lblMaintenance = new BelveMex.TitleLabel();
+            this.lblTitle = new BelveMex.TitleLabel();
             this.crntDriveLbl = new System.Windows.Forms.Label();
             this.crntWRDriveLbl = new System.Windows.Forms.Label();
             this.panelHasDB.SuspendLayout();
@@ -215,16 +215,16 @@ namespace BelveMex
             this.pictureBox1.TabIndex = 14;
             this.pictureBox1.TabStop = false;
             // 
-            // lblMaintenance
+            // lblTitle
             // 
-            this.lblMaintenance.AutoSize = true;
-            this.lblMaintenance.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lblMaintenance.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))));
-            this.lblMaintenance.Location = new System.Drawing.Point(4, 0);
-            this.lblMaintenance.Name = "lblMaintenance";
-            this.lblMaintenance.Size = new System.Drawing.Size(95, 20);
-            this.lblMaintenance.TabIndex = 0;
-            this.lblMaintenance.Text = "USB Device";
+            this.lblTitle.AutoSize = true;
+            this.lblTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))));
+            this.lblTitle.Location = new System.Drawing.Point(4, 0);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(95, 20);
+            this.lblTitle.TabIndex = 0;
+            this.lblTitle.Text = "USB Device";
             // 
             // crntDriveLbl
             // 
@@ -246,7 +246,7 @@ namespace BelveMex
             // 
             // LinkUsbDetected
             // 
-            this.Controls.Add(this.lblMaintenance);
+            this.Controls.Add(this.lblTitle);
             this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.panelNoDB);
             this.Controls.Add(this.panelHasDB);
@@ -290,30 +290,30 @@ namespace BelveMex
                 cboxDrives.SelectedIndex = 0;
             }
 
-            object oobj = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", null, false);
-            object oldesk = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false);
+            object objCurrentPath = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageCurrentPath", null, false);
+            object objLocalPath = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false);
             // The page counts as running from USB whenever the current storage path differs from
             // the local one, so any path other than the local default is treated as the USB
             // database. A missing value for either key reads as empty.
-            m_bIsOnUSB = (Convert.ToString(oobj) != Convert.ToString(oldesk));
+            m_bIsOnUSB = (Convert.ToString(objCurrentPath) != Convert.ToString(objLocalPath));
 
-            string str1 = "Use database on your {0}.";
-            string str2 = null;
+            string strSwitch = "Use database on your {0}.";
+            string strCurrentDrive = null;
             if (m_bIsOnUSB)
             {
                 // Each link names the other location. If the current database is on USB, the link
                 // offers the local drive, and the label states the drive now in use.
-                str1 = string.Format(str1, "local drive");
-                str2 = "USB Drive.";
+                strSwitch = string.Format(strSwitch, "local drive");
+                strCurrentDrive = "USB Drive.";
             }
             else
             {
-                str1 = string.Format(str1, "USB drive");
-                str2 = "Local Drive.";
+                strSwitch = string.Format(strSwitch, "USB drive");
+                strCurrentDrive = "Local Drive.";
             }
 
-            linkSwitch.Text = str1;
-            this.crntWRDriveLbl.Text = str2;
+            linkSwitch.Text = strSwitch;
+            this.crntWRDriveLbl.Text = strCurrentDrive;
         }
 
         private void btnRefresh_Click(object sender, System.EventArgs e)
@@ -363,10 +363,10 @@ namespace BelveMex
             WRComm.WRCloseDB(true);
 
             // result is null if installation not complete
-            object oobj = CustomThreadMgr.RunThreadWithWaitDlg(new WORK(InstallFcn), cboxDrives.Text, false);
+            object objResult = CustomThreadMgr.RunThreadWithWaitDlg(new WORK(InstallFcn), cboxDrives.Text, false);
 
             // check install result
-            if (oobj == null)
+            if (objResult == null)
             {
                 ControlPanelMessage.ShowErrorDialog("Install failed.");
             }
@@ -399,10 +399,10 @@ namespace BelveMex
         private object InstallFcn(object param)
         {
             // local default path
-            string szUsbDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
+            string szLocalDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
             // Every copy direction depends on the local storage path. Without it there is no
             // source or target, so the worker stops before touching any file.
-            if (szUsbDir == null || szUsbDir.Length == 0)
+            if (szLocalDir == null || szLocalDir.Length == 0)
             {
                 throw new Exception("Local database error.");
             }
@@ -410,7 +410,7 @@ namespace BelveMex
             string szWRData = Path.Combine(param as string, "WebReplay2.0");
             // copy database
             string szUsbDb = Path.Combine(szWRData, "WR.sdf");
-            string szLocalDb = Path.Combine(szUsbDir, "WR.sdf");
+            string szLocalDb = Path.Combine(szLocalDir, "WR.sdf");
 
             // check and create wr data folder
             if (!Directory.Exists(szWRData))
@@ -429,7 +429,7 @@ namespace BelveMex
             }
 
             // copy icon files
-            string[] szFilePaths = Directory.GetFiles(Path.Combine(szUsbDir, "Icons"));
+            string[] szFilePaths = Directory.GetFiles(Path.Combine(szLocalDir, "Icons"));
             foreach (string sz in szFilePaths)
             {
                 // Only .ico files are copied. Other files in Icons are left behind, and existing
@@ -475,8 +475,8 @@ namespace BelveMex
         private object CopyLocalToUSBFcn(object param)
         {
             // local default path
-            string szUsbDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
-            if (szUsbDir == null || szUsbDir.Length == 0)
+            string szLocalDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
+            if (szLocalDir == null || szLocalDir.Length == 0)
             {
                 throw new Exception("Local database error.");
             }
@@ -484,7 +484,7 @@ namespace BelveMex
             string szWRData = Path.Combine(param as string, "WebReplay2.0");
             // copy database
             string szTo = Path.Combine(szWRData, "WR.sdf");
-            string szFrom = Path.Combine(szUsbDir, "WR.sdf");
+            string szFrom = Path.Combine(szLocalDir, "WR.sdf");
 
             // check and create wr data folder
             if (!Directory.Exists(szWRData))
@@ -502,7 +502,7 @@ namespace BelveMex
             }
 
             // copy icon files
-            string[] szFilePaths = Directory.GetFiles(Path.Combine(szUsbDir, "Icons"));
+            string[] szFilePaths = Directory.GetFiles(Path.Combine(szLocalDir, "Icons"));
             foreach (string sz in szFilePaths)
             {
                 if (Path.GetExtension(sz) == ".ico")
@@ -544,8 +544,8 @@ namespace BelveMex
         private object CopyUSBToLocalFcn(object param)
         {
             // local default path
-            string szUsbDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
-            if (szUsbDir == null || szUsbDir.Length == 0)
+            string szLocalDir = WRTools.GetRegistryValue(WRTools.Obvelin, "StorageLocalPath", null, false) as string;
+            if (szLocalDir == null || szLocalDir.Length == 0)
             {
                 throw new Exception("Local database error.");
             }
@@ -553,19 +553,19 @@ namespace BelveMex
             string szUsbPath = Path.Combine(param as string, "WebReplay2.0");
 
             // copy database
-            string szTo = Path.Combine(szUsbPath, "WR.sdf");
-            string szFrom = Path.Combine(szUsbDir, "WR.sdf");
+            string szFrom = Path.Combine(szUsbPath, "WR.sdf");
+            string szTo = Path.Combine(szLocalDir, "WR.sdf");
 
             // check and create wr data folder
-            if (!Directory.Exists(szUsbDir))
+            if (!Directory.Exists(szLocalDir))
             {
-                Directory.CreateDirectory(szUsbDir);
+                Directory.CreateDirectory(szLocalDir);
             }
 
-            File.Copy(szTo, szFrom, true);
+            File.Copy(szFrom, szTo, true);
 
             // check and create sub directories
-            string szIcons = Path.Combine(szUsbDir, "Icons");
+            string szIcons = Path.Combine(szLocalDir, "Icons");
             if (!Directory.Exists(szIcons))
             {
                 Directory.CreateDirectory(szIcons);
@@ -612,8 +612,8 @@ namespace BelveMex
             using (FormDlgPassword dlg = new FormDlgPassword(szDBPath))
             {
                 // try password first
-                bool bP = EldaFen.DBStaticMbr.dbinterface.TryPassword(szDBPath, string.Empty);
-                if (!bP && DialogResult.OK != dlg.ShowDialog())
+                bool bResult = EldaFen.DBStaticMbr.dbinterface.TryPassword(szDBPath, string.Empty);
+                if (!bResult && DialogResult.OK != dlg.ShowDialog())
                 {
                     return;
                 }

@@ -150,8 +150,8 @@ namespace BelveMex
             }
             // iPhoneSync returns false when any login fails; each failure also reaches
             // ShowAssertOnly.
-            object rete = CustomThreadMgr.RunThreadWithWaitDlg(iPhoneSync, this, false);
-            if (rete != null && (bool)rete == true)
+            object objResult = CustomThreadMgr.RunThreadWithWaitDlg(iPhoneSync, this, false);
+            if (objResult != null && (bool)objResult == true)
                 ControlPanelMessage.ShowSuccessDialog(
                     "Web Replay has created a folder named 'Web Replay Bookmarklets' that appears under the bookmarks section in your browsers.\nFor each login, Web Replay generated a bookmark that navigates and enters login data to the corresponding web site.\n\nStep 2: Now you just need to transfer your IE/Chrome bookmarks to your smartphone/tablet device and you're good to go!\n(For iOS devices, we recommend you use iTunes. For Android devices, we recommend you use Chrome Sync)");
             else ControlPanelMessage.ShowErrorDialog("Error creating bookmarklets!");
@@ -168,7 +168,7 @@ namespace BelveMex
             /*/ get passwords /*/
             LinkiPhoneSync panelRef = param as LinkiPhoneSync;
             // The key is read once here and used for every login whose Key box is checked.
-            string m_Pass = panelRef.txtPass.Text;//get password from user
+            string szKey = panelRef.txtPass.Text;//get password from user
             bool bResult = true;
 
             for (int i = 0; i < panelRef.dataGridLogins.Rows.Count; i++)
@@ -203,10 +203,10 @@ namespace BelveMex
                             // A login gets the key only when the key option is on and its own Key
                             // box is checked. Otherwise its bookmarklet is built with an empty
                             // key.
-                            string localPasssword = panelRef.chkbReqPass.Checked && (bool)panelRef.dataGridLogins["Key", i].Value ? m_Pass : string.Empty;
+                            string szLocalPassword = panelRef.chkbReqPass.Checked && (bool)panelRef.dataGridLogins["Key", i].Value ? szKey : string.Empty;
 
                             iPhoneSyncWR.BookmarkletsCreator.CreateBookmaklet(loginName, site, encUserName, userDesc, encPassword, passDesc,
-                                trigger, localPasssword);
+                                trigger, szLocalPassword);
                         }
                         catch (Exception exception)
                         {
