@@ -868,8 +868,7 @@ namespace EldaFen
 				// The stream is left open, because an Image built with FromStream needs its stream
 				// for as long as the image lives.
 				MemoryStream ms = new MemoryStream((byte[])objRes);
-				Image img = Image.FromStream(ms);
-				return img;
+				return Image.FromStream(ms);
 			}
 			return null;
 		}
@@ -898,8 +897,7 @@ namespace EldaFen
 			if (objRes != null && objRes != DBNull.Value)
 			{
 				MemoryStream ms = new MemoryStream((byte[])objRes);
-				Image img = Image.FromStream(ms);
-				return img;
+				return Image.FromStream(ms);
 			}
 			return null;
 		}
@@ -995,7 +993,7 @@ namespace EldaFen
 				return false;
 			if (!DeleteItem(trans,
 				DBStaticMbr.CATEGORYLOGIN_TABLE,
-				DBStaticMbr.CATEGORYSAFENOTE_CATEGID,
+				DBStaticMbr.CATEGORYLOGIN_CATEGORYID,
 				nCategoryID, true))
 				return false;
 			if (!DeleteItem(trans,
@@ -1107,32 +1105,32 @@ namespace EldaFen
 		/// when it is a string. strUpdateDate is pasted right after the assignment, so it must be
 		/// empty or start with a comma.
 		/// </summary>
-		private bool UpdateItem(SqlCeTransaction trans, string strTabel, string strItemName, object strNewName, string strItemID, object objItemID, string strUpdateDate)
+		private bool UpdateItem(SqlCeTransaction trans, string strTabel, string strItemName, object objNewValue, string strItemID, object objItemID, string strUpdateDate)
 		{
 			string szSql;
 			String szValQuote = String.Empty;
 			if (objItemID is String)
 				szValQuote = "'";
-			if (strNewName == null)
+			if (objNewValue == null)
 			{
 				szSql = String.Format("update {0} set {1}=null {5} where {2}={4}{3}{4}", strTabel, strItemName, strItemID, objItemID, szValQuote, strUpdateDate);
 			}
-			else if (strNewName is DateTime)
+			else if (objNewValue is DateTime)
 			{
 				// The "d" pattern under the invariant culture gives month/day/year, which is the
 				// layout style 101 expects. The two must change together.
 				szSql = String.Format("update {0} set {1}=CONVERT(datetime, '{2}', 101) {6} where {3}={5}{4}{5}", 
-						strTabel, strItemName, ((DateTime)strNewName).ToString("d", DateTimeFormatInfo.InvariantInfo), 
+						strTabel, strItemName, ((DateTime)objNewValue).ToString("d", DateTimeFormatInfo.InvariantInfo), 
 						strItemID, objItemID, szValQuote, strUpdateDate);
 			}
-			else if (strNewName is String)
+			else if (objNewValue is String)
 			{
-				String szNewName = ((String)strNewName).Replace("'", "''"); // escape quotes
+				String szNewName = ((String)objNewValue).Replace("'", "''"); // escape quotes
 				szSql = String.Format("update {0} set {1}='{2}' {6} where {3}={5}{4}{5}", strTabel, strItemName, szNewName, strItemID, objItemID, szValQuote, strUpdateDate);
 			}
-			else if (strNewName is int)
+			else if (objNewValue is int)
 			{
-				szSql = String.Format("update {0} set {1}={2} {6} where {3}={5}{4}{5}", strTabel, strItemName, (int)strNewName, strItemID, objItemID, szValQuote, strUpdateDate);
+				szSql = String.Format("update {0} set {1}={2} {6} where {3}={5}{4}{5}", strTabel, strItemName, (int)objNewValue, strItemID, objItemID, szValQuote, strUpdateDate);
 			}
 			else
 				return false;
@@ -1155,16 +1153,16 @@ namespace EldaFen
 		/// </summary>
 		public int GetTaskFlag(int nTaskID)
 		{
-			Object objCount = null;
+			Object objRes = null;
 			string szSql = String.Format("SELECT Flags FROM Tasks WHERE TaskID='{0}'", nTaskID);
 			sqlceCommand.CommandText = szSql;
 			sqlceCommand.Transaction = null;
 			try
 			{
-				objCount = sqlceCommand.ExecuteScalar();
-				if (objCount != null && objCount != DBNull.Value)
+				objRes = sqlceCommand.ExecuteScalar();
+				if (objRes != null && objRes != DBNull.Value)
 				{
-					return Convert.ToInt32(objCount.ToString());
+					return Convert.ToInt32(objRes.ToString());
 				}
 			}
 			catch (Exception) { }
@@ -1172,7 +1170,7 @@ namespace EldaFen
 		}
 		public int GetIconIDOrInsertIcon(SqlCeTransaction trans, String szIconName)
 		{
-			Object objCount = null;
+			Object objRes = null;
 			int nIconID = -1;
 			string szSql = String.Format("SELECT IconID FROM Icons WHERE IconName='{0}'", EscapeQuotes(szIconName));
 			sqlceCommand.CommandText = szSql;
@@ -1180,14 +1178,14 @@ namespace EldaFen
 
 			try
 			{
-				objCount = sqlceCommand.ExecuteScalar();
+				objRes = sqlceCommand.ExecuteScalar();
 			}
 			catch (SqlCeException) { }
 			// The transaction is cleared here, but InsertItem sets it again from trans. The
 			// following @@Identity select then runs with whatever Transaction InsertItem left,
 			// which is trans.
 			sqlceCommand.Transaction = null;
-			if (objCount == null || objCount == DBNull.Value)
+			if (objRes == null || objRes == DBNull.Value)
 			{
 				// insert new icon
 				if (!InsertItem(trans, DBStaticMbr.ICONS_TABLE, DBStaticMbr.ICONS_NAME, szIconName))
@@ -1195,19 +1193,19 @@ namespace EldaFen
 				// @@Identity is read on the same connection straight after the insert, so it
 				// returns the key of the row just added. Any insert in between would change the
 				// result.
-				szSql = String.Format("SELECT @@Identity");
+				szSql = "SELECT @@Identity";
 				sqlceCommand.CommandText = szSql;
 				try
 				{
-					objCount = sqlceCommand.ExecuteScalar();
+					objRes = sqlceCommand.ExecuteScalar();
 				}
 				catch (SqlCeException) { }
 			}
-			if (objCount != null && objCount != DBNull.Value)
+			if (objRes != null && objRes != DBNull.Value)
 			{
 				try
 				{
-					nIconID = Convert.ToInt32(objCount.ToString());
+					nIconID = Convert.ToInt32(objRes.ToString());
 				}
 				catch (Exception) { }
 			}
@@ -1758,10 +1756,10 @@ namespace EldaFen
 		/// <summary>
 		/// Logins keep their change time in DateUpdated, while every other table uses DateChanged.
 		/// </summary>
-		private bool UpdateDateChanged(SqlCeTransaction trans, string strTabel, string strItemID, int objItemID)
+		private bool UpdateDateChanged(SqlCeTransaction trans, string strTabel, string strItemID, int nItemID)
 		{
-			string colum = (strTabel == DBStaticMbr.LOGIN_TABLE ? "DateUpdated" : "DateChanged");
-			string szSql = String.Format("UPDATE {0} SET {1}=GetDate() WHERE {2}={3}", strTabel, colum, strItemID, objItemID);
+			string szColumn = (strTabel == DBStaticMbr.LOGIN_TABLE ? "DateUpdated" : "DateChanged");
+			string szSql = String.Format("UPDATE {0} SET {1}=GetDate() WHERE {2}={3}", strTabel, szColumn, strItemID, nItemID);
 			sqlceCommand.CommandText = szSql;
 			sqlceCommand.Transaction = trans;
 			try
@@ -1982,10 +1980,10 @@ namespace EldaFen
 			return dsExclusions;
 		}
 		
-		public bool DeleteExclusion(string szExclusionID)
+		public bool DeleteExclusion(string szSite)
 		{
 			// Soft-deletes every exclusion row whose Site equals the given text.
-			return DeleteItem(DBStaticMbr.transaction, DBStaticMbr.EXCLUSIONS_TABLE, DBStaticMbr.EXCLUSIONS_SITE, szExclusionID, false);
+			return DeleteItem(DBStaticMbr.transaction, DBStaticMbr.EXCLUSIONS_TABLE, DBStaticMbr.EXCLUSIONS_SITE, szSite, false);
 		}
 
 		public int AddNewNote(string szName, string szContent)
@@ -2000,7 +1998,7 @@ namespace EldaFen
 
 			object objReturn = null;
 			int nNoteID = -1;
-			string szSelCmd = String.Format("SELECT @@Identity");
+			string szSelCmd = "SELECT @@Identity";
 			sqlceCommand.CommandText = szSelCmd;
 			try
 			{
@@ -2043,7 +2041,7 @@ namespace EldaFen
         {
             // One row per distinct Password1 value, so counting the rows gives the number of
             // distinct passwords. All null passwords form one group.
-            string szSql = String.Format("select count(Password1) from logins WHERE IsDeleted = 0 group by password1");
+            string szSql = "select count(Password1) from logins WHERE IsDeleted = 0 group by password1";
             sqlceCommand.CommandText = szSql;
             try
             {
@@ -2206,8 +2204,8 @@ namespace EldaFen
 			DataSetSearchObjects dsSearch = new DataSetSearchObjects();
 			// Quotes are doubled before the split so that every token is already safe for a '...'
 			// literal.
-			string szSQL = szSearchString.Replace("'", "''");// escape quotes
-			string[] search_strings = szSQL.Split(new char[] { ' ' });
+			string szSearch = szSearchString.Replace("'", "''");// escape quotes
+			string[] search_strings = szSearch.Split(new char[] { ' ' });
 
 			string szSelectCmd = sqlceDataAdapterSearchLogins.SelectCommand.CommandText;
 			// A category id of 0 or below drops the category condition. cl2 restricts logins to
@@ -2254,8 +2252,8 @@ namespace EldaFen
 		public DataSetSearchObjects SearchTaskTable(string szSearchString, int nCategoryID, bool fBookmarks)
 		{
 			DataSetSearchObjects dsSearch = new DataSetSearchObjects();
-			string szSQL = szSearchString.Replace("'", "''");// escape quotes
-			string[] search_strings = szSQL.Split(new char[] { ' ' });
+			string szSearch = szSearchString.Replace("'", "''");// escape quotes
+			string[] search_strings = szSearch.Split(new char[] { ' ' });
 
 			// Order of colums must be as on the normal search query - important !!!
 			string szSelectCmd = oleDbDataAdapterSearchTasks.SelectCommand.CommandText;
@@ -2269,9 +2267,9 @@ namespace EldaFen
 			// Bookmarks are tasks whose Flags equals BOOKMARK exactly. Every other Flags value
 			// counts as an ordinary task here.
 			if (fBookmarks)
-				szSql += String.Format(" AND t.Flags = {0} order by t.TaskID", ((int)TASK_FLAG_BITS.BOOKMARK).ToString());
+				szSql += String.Format(" AND t.Flags = {0} order by t.TaskID", (int)TASK_FLAG_BITS.BOOKMARK);
 			else
-				szSql += String.Format(" AND t.Flags <> {0} order by t.TaskID", ((int)TASK_FLAG_BITS.BOOKMARK).ToString());
+				szSql += String.Format(" AND t.Flags <> {0} order by t.TaskID", (int)TASK_FLAG_BITS.BOOKMARK);
 			oleDbDataAdapterSearchTasks.SelectCommand.CommandText = szSql;
 			try
 			{
@@ -2291,8 +2289,8 @@ namespace EldaFen
 		public DataSetSafeNotes SearchSafeNotesTable(string szSearchString, int nCategoryID)
 		{
 			DataSetSafeNotes dsSearch = new DataSetSafeNotes();
-			string szSQL = szSearchString.Replace("'", "''");// escape quotes
-			string[] search_strings = szSQL.Split(new char[] { ' ' });
+			string szSearch = szSearchString.Replace("'", "''");// escape quotes
+			string[] search_strings = szSearch.Split(new char[] { ' ' });
 
 			string szSelectCmd = sqlceDataAdapterSafeNotes.SelectCommand.CommandText;
 			// Same shape as the login search: a category id of 0 or below means no category
@@ -2362,12 +2360,12 @@ namespace EldaFen
 			return dsCategoriesLogin;
 		}
 
-		public DataSetCategoriesTask GetCategoriesForSafeNoteID(int nTaskID)
+		public DataSetCategoriesTask GetCategoriesForSafeNoteID(int nSafeNoteID)
 		{
 			DataSetCategoriesTask dsCategoriesTask = new DataSetCategoriesTask();
 			string szSelectCmd = oleDbDataAdapterCategoriesTask.SelectCommand.CommandText;
 			// The task query joins the note links instead of the task links.
-			string szSelCommand = String.Format("{0} WHERE {1}.{2}={3}", szSelectCmd.Replace(DBStaticMbr.CATEGORYTASK_TABLE, DBStaticMbr.CATEGORYSAFENOTE_TABLE), DBStaticMbr.CATEGORYSAFENOTE_TABLE, DBStaticMbr.CATEGORYSAFENOTE_NOTEID, nTaskID);
+			string szSelCommand = String.Format("{0} WHERE {1}.{2}={3}", szSelectCmd.Replace(DBStaticMbr.CATEGORYTASK_TABLE, DBStaticMbr.CATEGORYSAFENOTE_TABLE), DBStaticMbr.CATEGORYSAFENOTE_TABLE, DBStaticMbr.CATEGORYSAFENOTE_NOTEID, nSafeNoteID);
 
 			oleDbDataAdapterCategoriesTask.SelectCommand.CommandText = szSelCommand;
 			try
@@ -2443,12 +2441,12 @@ namespace EldaFen
 					string szSite = login.SiteName;
 					String szLoginName;
 					String szUserName;
-					String szUserName2;
+					String szUserValue;
 
 					if (login.LoginName == null || login.LoginName.Length == 0)
 						login.LoginName = String.Format("{0}->{1}", login.UserName, login.SiteName);
 
-					login.GetLoginUserName(out szUserName, out szUserName2, 0);
+					login.GetLoginUserName(out szUserName, out szUserValue, 0);
 					if (szUserName != null && szUserName.Length > 0)
 					{
 						// A user name ending in "$" is stored as the WIN32PASS marker. Any other
@@ -2465,17 +2463,17 @@ namespace EldaFen
 						}
 					}
 					// The duplicate test matches on site plus the UserName1 column, using
-					// szUserName2, which is the value later stored in UserName1. An empty name
+					// szUserValue, which is the value later stored in UserName1. An empty name
 					// matches rows whose UserName1 is null.
-					if (IsLoginInDB(DBStaticMbr.transaction, szSite, szUserName2))
+					if (IsLoginInDB(DBStaticMbr.transaction, szSite, szUserValue))
 					{
 						DBStaticMbr.transaction.Commit();
 						continue;
 					}
 
 					String szPassword1;
-					String szPass1EncType;
-					login.GetLoginPassord(out szPassword1, out szPass1EncType, 0);
+					String szPass1Value;
+					login.GetLoginPassord(out szPassword1, out szPass1Value, 0);
 					if (szPassword1 != null && szPassword1.Length > 0)
 					{
 						// The password gets the same treatment as the user name: "$"-suffixed
@@ -2493,21 +2491,21 @@ namespace EldaFen
 						}
 					}
 
-					int nLoginID = InsertDataToLogins(DBStaticMbr.transaction, login.LoginName, szUserName2, null, szPass1EncType, null, null, nIconID);
+					int nLoginID = InsertDataToLogins(DBStaticMbr.transaction, login.LoginName, szUserValue, null, szPass1Value, null, null, nIconID);
 
-					string szSiteFullName = null;
+					string szSiteHost = null;
 					// The host part is used when SiteName parses as an absolute URI. Otherwise the
 					// raw SiteName is stored.
 					try
 					{
 						Uri siteUrl = new Uri(login.SiteName);
-						szSiteFullName = siteUrl.Host;
+						szSiteHost = siteUrl.Host;
 					}
 					catch (Exception)
 					{
-						szSiteFullName = login.SiteName;
+						szSiteHost = login.SiteName;
 					}
-					int nLoginSiteID = InsertDataToLoginSites(DBStaticMbr.transaction, nLoginID, -1, LOGIN_TYPES.LOGIN_TYPE_INCOMPLETE, szSiteFullName, login.SiteName, szUserName, null, szPassword1, null);
+					int nLoginSiteID = InsertDataToLoginSites(DBStaticMbr.transaction, nLoginID, -1, LOGIN_TYPES.LOGIN_TYPE_INCOMPLETE, szSiteHost, login.SiteName, szUserName, null, szPassword1, null);
 
 					string szFieldName;
 					string szFieldDesc;
@@ -2739,9 +2737,9 @@ namespace EldaFen
 		/// Returns -1 on error and also on an empty table, because converting the DBNull from MAX
 		/// throws and is caught.
 		/// </summary>
-		private int GetMaxUIIndex(string nColumn, string nTable)
+		private int GetMaxUIIndex(string szColumn, string szTable)
 		{
-			string szSql = String.Format("SELECT MAX({0}) FROM {1}", nColumn, nTable);
+			string szSql = String.Format("SELECT MAX({0}) FROM {1}", szColumn, szTable);
 			sqlceCommand.CommandText = szSql;
 			Object objRes = null;
 			try
@@ -2759,7 +2757,7 @@ namespace EldaFen
 		{
 			Object objRes = null;
 			int nID = -1;
-			string szSql = String.Format("SELECT @@Identity");
+			string szSql = "SELECT @@Identity";
 			sqlceCommand.Transaction = trans;
 			sqlceCommand.CommandText = szSql;
 			try
@@ -2831,7 +2829,7 @@ namespace EldaFen
 			}
 			Object objRes = null;
 			int nLoginID = -1;
-			string szSql = String.Format("SELECT @@Identity");
+			string szSql = "SELECT @@Identity";
 			sqlceCommand.CommandText = szSql;
 			try
 			{
@@ -2928,7 +2926,7 @@ namespace EldaFen
 			}
 			Object objRes = null;
 			int nLoginSiteID = -1;
-			string szSql = String.Format("SELECT @@Identity");
+			string szSql = "SELECT @@Identity";
 			sqlceCommand.CommandText = szSql;
 			try
 			{
@@ -3434,13 +3432,11 @@ namespace EldaFen
 		/// </summary>
 		public SqlCeDataReader ExecuteCustomReader(string strQuery)
 		{
-            SqlCeDataReader resultReader;
 			string szCommandText = sqlceCommand.CommandText;
 			try
 			{
 				sqlceCommand.CommandText = strQuery;
-				resultReader = sqlceCommand.ExecuteReader();
-				return resultReader;
+				return sqlceCommand.ExecuteReader();
 			}
 			catch (SqlCeException)
 			{

@@ -20,14 +20,14 @@ namespace SytarixImport
 		public string LoginName { get; set; } = String.Empty;
 		public string UserName { get; set; } = String.Empty;
 
-		public void GetLoginUserName(out string szUserName, out string szUserName2, int index)
+		public void GetLoginUserName(out string szHtmlName, out string szValue, int index)
 		{
-			GetField(m_arrUserNames, index, out szUserName, out szUserName2);
+			GetField(m_arrUserNames, index, out szHtmlName, out szValue);
 		}
 
-		public void GetLoginPassord(out string szPassword, out string szPassEncType, int index)
+		public void GetLoginPassord(out string szHtmlName, out string szValue, int index)
 		{
-			GetField(m_arrPasswords, index, out szPassword, out szPassEncType);
+			GetField(m_arrPasswords, index, out szHtmlName, out szValue);
 		}
 
 		/// <summary>
